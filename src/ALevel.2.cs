@@ -6,7 +6,6 @@ using TiledLib;
 using XboxGameTemplate.Classes.Player;
 using XboxGameTemplate;
 using EasyStorage;
-using EasyStorage.Test;
 
 namespace XboxGameTemplate
 {

@@ -433,7 +433,7 @@ namespace XboxGameTemplate.Classes.Player
             // the next call restores the defaults and empties the list.
             if (PowerupList[0].IsUsed == false)
             {
-                if (PowerupList[0].POWERUP_TYPE == PowerUp.PowerUpType.Speed)
+                if (PowerupList[0].POWERUP_TYPE == PowerUp.PowerUpType.FastRun)
                 {
                     MaxMoveSpeed = MAXMOVESPEEDCONST;
                     MoveAcceleration = MAXMOVEACCELCONST;
