@@ -3,6 +3,8 @@
 // the state a test sets.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -11,12 +13,34 @@ using HarmonyLib;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using XboxGameTemplate;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("XboxGameTemplate.Tests.StartFirstQuitLast", "XboxGameTemplate.Tests")]
+[assembly: TestCaseOrderer("XboxGameTemplate.Tests.StartFirstQuitLast", "XboxGameTemplate.Tests")]
 
 namespace XboxGameTemplate.Tests
 {
+    /// <summary>
+    /// One game serves every test: the start tests run first, while the splash is up, and the quit
+    /// tests last, since Yes closes the game. Tests in a class run in the order of their names.
+    /// </summary>
+    public class StartFirstQuitLast : ITestCollectionOrderer, ITestCaseOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName.EndsWith(".StartTests") ? 0 : c.DisplayName.EndsWith(".QuitTests") ? 2 : 1).ThenBy(c => c.DisplayName);
+        }
+
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.Name);
+        }
+    }
+
     public static class GameHost
     {
         public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "xgt-tests-" + Environment.ProcessId);
@@ -26,10 +50,11 @@ namespace XboxGameTemplate.Tests
         static readonly ConcurrentQueue<Action> work = new ConcurrentQueue<Action>();
         static Exception crash;
         static readonly object startLock = new object();
+        static readonly ConcurrentDictionary<string, bool> drawn = new ConcurrentDictionary<string, bool>();
+        public static Thread GameThread;
 
-        public static Game1 Game { get { return Game1.game; } }
-        public static MenuScreen Menu { get { return Field<MenuScreen>(Game, "myMenuScreen"); } }
-        public static GameRoom Room { get { return Field<GameRoom>(Game, "MyGameRoom"); } }
+        public static MenuScreen Menu { get { return Field<MenuScreen>(Game1.game, "myMenuScreen"); } }
+        public static GameRoom Room { get { return Field<GameRoom>(Game1.game, "MyGameRoom"); } }
 
         /// <summary>Starts the game once for the whole run and waits until its menu is loaded.</summary>
         public static void Start()
@@ -44,7 +69,9 @@ namespace XboxGameTemplate.Tests
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", Type.EmptyTypes), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", new[] { typeof(PlayerIndex) }), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(UpdatePostfix)));
-                var thread = new Thread(() =>
+                harmony.Patch(typeof(SpriteBatch).GetMethod("DrawString", new[] { typeof(SpriteFont), typeof(string), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawStringPrefix)));
+                harmony.Patch(typeof(SpriteBatch).GetMethod("Draw", new[] { typeof(Texture2D), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawPrefix)));
+                var thread = GameThread = new Thread(() =>
                 {
                     try { typeof(Game1).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }); }
                     catch (Exception e) { crash = e; }
@@ -61,7 +88,7 @@ namespace XboxGameTemplate.Tests
         {
             var p = Process.Start(new ProcessStartInfo("xdotool", "search --sync --onlyvisible --pid " + Environment.ProcessId + " windowfocus --sync") { UseShellExecute = false });
             p.WaitForExit(10000);
-            Until(() => Game.IsActive, 10);
+            Until(() => Game1.game.IsActive, 10);
         }
 
         static bool PadPrefix(PlayerIndex playerIndex, ref GamePadState __result)
@@ -74,6 +101,25 @@ namespace XboxGameTemplate.Tests
         {
             __result = keys;
             return false;
+        }
+
+        static void DrawStringPrefix(string text)
+        {
+            drawn[text] = true;
+        }
+
+        static void DrawPrefix(Texture2D texture)
+        {
+            if (texture.Name != null) drawn[texture.Name] = true;
+        }
+
+        /// <summary>The strings and asset names of the textures drawn over the next few frames.</summary>
+        public static ICollection<string> Drawn(int frameCount = 3)
+        {
+            Frames(1);
+            drawn.Clear();
+            Frames(frameCount);
+            return drawn.Keys;
         }
 
         static void UpdatePostfix()
@@ -161,14 +207,56 @@ namespace XboxGameTemplate.Tests
             f.SetValue(target is Type ? null : target, value);
         }
 
-        /// <summary>From the splash, S claims the game and the storage device is chosen.</summary>
+        /// <summary>
+        /// Brings the game to the home menu from wherever an earlier test left it: S on the splash,
+        /// Back to Menu from a level, B from a submenu.
+        /// </summary>
         public static void ToHomeMenu()
         {
             Start();
-            if (!Menu.homeMenu && Field<bool>(Menu, "SplashScreen"))
+            if (Field<bool>(Menu, "SplashScreen"))
                 Press(Keys.S);
-            Until(() => Menu.homeMenu);
+            if (Menu.LoadLevel)
+            {
+                if (!Menu.pauseGame) Press(Buttons.Start);
+                Until(() => Menu.pauseGame);
+                SetField(Menu, "CurrentIndex", 1);
+                Press(Buttons.A);
+            }
+            else if (!Menu.homeMenu)
+                Press(Buttons.B);
+            Until(() => Menu.homeMenu && !Menu.LoadLevel && !Menu.pauseGame && !Menu.Reset);
             Frames(15);
+        }
+
+        /// <summary>Start on the home menu, then waits for the world map's fade-in to end.</summary>
+        public static void ToWorldMap()
+        {
+            ToHomeMenu();
+            SetField(Menu, "CurrentIndex", 0);
+            Press(Buttons.A);
+            Until(() => Menu.LoadLevel && Room.CurrentGameMode == GameRoom.GameMode.InMap && !Room.CanDrawTransition);
+        }
+
+        internal static ALevel LevelAt(int zone, int level)
+        {
+            return Field<System.Collections.Generic.List<Zone>>(typeof(GameRoom), "ZoneList")[zone].LevelList[level];
+        }
+
+        /// <summary>
+        /// Puts the map marker on the level, starts it with Enter, skips the story if it shows
+        /// and waits for the countdown to end; returns the running level.
+        /// </summary>
+        internal static ALevel PlayLevel(int zone, int level)
+        {
+            ToWorldMap();
+            OnGame(() => { Room.CurrentPlayerZone = zone; Room.CurrentPlayerLevel = level; });
+            Press(Keys.Enter);
+            Until(() => Room.CurrentGameMode == GameRoom.GameMode.InGame && !Field<bool>(Room, "CanDrawSplashScreen"));
+            ALevel playing = LevelAt(zone, level);
+            if (Field<bool>(playing, "ShowIntro")) Press(Keys.Back);
+            Until(() => Field<bool>(playing, "CanStartGame"));
+            return playing;
         }
     }
 }
