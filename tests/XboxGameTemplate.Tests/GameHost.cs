@@ -46,7 +46,7 @@ namespace XboxGameTemplate.Tests
         public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "xgt-tests-" + Environment.ProcessId);
         static GamePadState pad;
         static KeyboardState keys;
-        static int frames;
+        static int frames, draws;
         static readonly ConcurrentQueue<Action> work = new ConcurrentQueue<Action>();
         static Exception crash;
         static readonly object startLock = new object();
@@ -69,6 +69,7 @@ namespace XboxGameTemplate.Tests
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", Type.EmptyTypes), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", new[] { typeof(PlayerIndex) }), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(UpdatePostfix)));
+                harmony.Patch(typeof(Game1).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(DrawPostfix)));
                 harmony.Patch(typeof(SpriteBatch).GetMethod("DrawString", new[] { typeof(SpriteFont), typeof(string), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawStringPrefix)));
                 harmony.Patch(typeof(SpriteBatch).GetMethod("Draw", new[] { typeof(Texture2D), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawPrefix)));
                 var thread = GameThread = new Thread(() =>
@@ -113,12 +114,18 @@ namespace XboxGameTemplate.Tests
             if (texture.Name != null) drawn[texture.Name] = true;
         }
 
-        /// <summary>The strings and asset names of the textures drawn over the next few frames.</summary>
+        static void DrawPostfix()
+        {
+            Interlocked.Increment(ref draws);
+        }
+
+        /// <summary>The strings and asset names of the textures drawn in the next few drawn frames.</summary>
         public static ICollection<string> Drawn(int frameCount = 3)
         {
             Frames(1);
             drawn.Clear();
-            Frames(frameCount);
+            int end = Volatile.Read(ref draws) + frameCount;
+            Until(() => Volatile.Read(ref draws) >= end);
             return drawn.Keys;
         }
 
