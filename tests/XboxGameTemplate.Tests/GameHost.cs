@@ -87,7 +87,7 @@ namespace XboxGameTemplate.Tests
         /// <summary>Gives the game window the focus, as a window manager would.</summary>
         public static void Focus()
         {
-            var p = Process.Start(new ProcessStartInfo("xdotool", "search --sync --onlyvisible --pid " + Environment.ProcessId + " windowfocus --sync") { UseShellExecute = false });
+            var p = Process.Start(new ProcessStartInfo("xdotool", "search --sync --onlyvisible --pid " + Environment.ProcessId + " --name . windowfocus --sync") { UseShellExecute = false });
             p.WaitForExit(10000);
             Until(() => Game1.game.IsActive, 10);
         }
@@ -157,9 +157,11 @@ namespace XboxGameTemplate.Tests
         public static T OnGame<T>(Func<T> func)
         {
             T result = default(T);
+            Exception error = null;
             var done = new ManualResetEventSlim();
-            work.Enqueue(() => { try { result = func(); } finally { done.Set(); } });
+            work.Enqueue(() => { try { result = func(); } catch (Exception e) { error = e; } finally { done.Set(); } });
             Until(() => done.IsSet, 30);
+            if (error != null) throw new Exception("On the game's thread", error);
             return result;
         }
 
