@@ -243,6 +243,24 @@ namespace XboxGameTemplate.Tests
             return Field<System.Collections.Generic.List<Zone>>(typeof(GameRoom), "ZoneList")[zone].LevelList[level];
         }
 
+        /// <summary>Puts the level's player, and the camera with it, at a point; then lets the game run.</summary>
+        internal static void PutPlayer(ALevel level, float x, float y, int frameCount = 3)
+        {
+            OnGame(() => { level.PlayerList[0].Position = new Vector2(x, y); level.PlayerList[0].Velocity = Vector2.Zero; level.gameCamera.SetPosition(new Vector2(x, y), true); });
+            Frames(frameCount);
+        }
+
+        public static Achievement Badge(string name)
+        {
+            return AchievementRoom.AchievementList.First(a => a.Name == name);
+        }
+
+        /// <summary>Locks every badge as on a first start, so a test sees its own unlocks.</summary>
+        public static void LockBadges()
+        {
+            OnGame(() => AchievementRoom.AchievementList.ForEach(a => { a.UnLocked = false; a.IsChecked = false; }));
+        }
+
         /// <summary>
         /// Puts the map marker on the level, starts it with Enter, skips the story if it shows
         /// and waits for the countdown to end; returns the running level.
