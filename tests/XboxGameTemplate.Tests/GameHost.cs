@@ -47,6 +47,7 @@ namespace XboxGameTemplate.Tests
         static GamePadState pad;
         static KeyboardState keys;
         static int frames;
+        static int draws;
         static readonly ConcurrentQueue<Action> work = new ConcurrentQueue<Action>();
         static Exception crash;
         static readonly object startLock = new object();
@@ -69,6 +70,7 @@ namespace XboxGameTemplate.Tests
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", Type.EmptyTypes), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", new[] { typeof(PlayerIndex) }), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(UpdatePostfix)));
+                harmony.Patch(typeof(Game1).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(DrawnFramePostfix)));
                 harmony.Patch(typeof(SpriteBatch).GetMethod("DrawString", new[] { typeof(SpriteFont), typeof(string), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawStringPrefix)));
                 harmony.Patch(typeof(SpriteBatch).GetMethod("Draw", new[] { typeof(Texture2D), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawPrefix)));
                 var thread = GameThread = new Thread(() =>
@@ -113,13 +115,29 @@ namespace XboxGameTemplate.Tests
             if (texture.Name != null) drawn[texture.Name] = true;
         }
 
-        /// <summary>The strings and asset names of the textures drawn over the next few frames.</summary>
+        /// <summary>
+        /// The strings and asset names of the textures drawn over the next few drawn frames. It
+        /// counts draws, not updates: after a slow update the game catches up with several updates
+        /// and one draw.
+        /// </summary>
         public static ICollection<string> Drawn(int frameCount = 3)
         {
-            Frames(1);
+            DrawFrames(1);
             drawn.Clear();
-            Frames(frameCount);
+            DrawFrames(frameCount);
             return drawn.Keys;
+        }
+
+        static void DrawnFramePostfix()
+        {
+            Interlocked.Increment(ref draws);
+        }
+
+        /// <summary>Waits until the game has drawn this many more frames.</summary>
+        public static void DrawFrames(int count)
+        {
+            int end = Volatile.Read(ref draws) + count;
+            Until(() => Volatile.Read(ref draws) >= end, 30);
         }
 
         static void UpdatePostfix()
@@ -255,7 +273,7 @@ namespace XboxGameTemplate.Tests
             Until(() => Room.CurrentGameMode == GameRoom.GameMode.InGame && !Field<bool>(Room, "CanDrawSplashScreen"));
             ALevel playing = LevelAt(zone, level);
             if (Field<bool>(playing, "ShowIntro")) Press(Keys.Back);
-            Until(() => Field<bool>(playing, "CanStartGame"));
+            Until(() => Field<bool>(playing, "CanStartGame"), 20);
             return playing;
         }
     }
