@@ -108,7 +108,11 @@ namespace XboxGameTemplate
         private bool CanShowEndGameIntro;
         private Texture2D endIntroBg;
         private Texture2D EndIntroText;
-        private int StartGameTimer = 4000;
+        /// <summary>
+        /// A second each for 4, 3, 2, 1 and GO!. From 4000 the 4 lasted only the frame before the
+        /// first update, hidden under the zone banner, so the countdown read 3-2-1-GO.
+        /// </summary>
+        private int StartGameTimer = 5000;
         /// <summary>
         /// Builds the whole level from LevelMap, so LevelMap must be assigned first. Map.Width and
         /// Map.Height are read for the map size, and every object layer is read from it. The
@@ -918,7 +922,7 @@ namespace XboxGameTemplate
             {
                 if (!CanStartGame)
                 {
-                    // The countdown starts at 4000 ms. Once it reaches zero, the game starts and
+                    // The countdown starts at 5000 ms. Once it reaches zero, the game starts and
                     // the countdown is no longer updated.
                     StartGameTimer -= gameTime.ElapsedGameTime.Milliseconds;
                     if (StartGameTimer <= 0)
@@ -1326,8 +1330,8 @@ namespace XboxGameTemplate
             spriteBatch.Begin();
             MyHUD.Draw(spriteBatch);
             MyTracker.Draw(spriteBatch);
-            // Integer division turns the remaining milliseconds into whole seconds. The first
-            // frame shows 4, 2500 ms shows 2, and below 1000 ms it shows "GO!".
+            // Integer division turns the remaining milliseconds into whole seconds. 4500 ms shows
+            // 4, 2500 ms shows 2, and below 1000 ms it shows "GO!".
             int remainingTime = StartGameTimer / 1000;
             if (!CanStartGame)
             {

@@ -323,14 +323,7 @@ namespace XboxGameTemplate
                     // the next level start.
                     if (BlackTexturePos1.X <= -640)
                     {
-                        pauseWooshTime = 0;
-                        wooshSpeed = WOOSHSPEEDDEFAULT;
-                        ZoneBgTexturePosition = new Vector2(-ZoneBgTexture.Width, 150);
-                        ZoneNumberTexturePosition = new Vector2(1280, ZoneBgTexturePosition.Y + 250);
-                        BlackTexturePos1 = Vector2.Zero;
-                        BlackTexturePos2 = new Vector2(640, 0);
-                        CanDrawSplashScreen = false;
-                        pauseWoosh = false;
+                        ResetSplashScreen();
                     }
                 }
             }
@@ -346,6 +339,21 @@ namespace XboxGameTemplate
                     wooshSpeed = -wooshSpeed * 5f;
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts the zone banner and the black halves back where a level start begins them.
+        /// </summary>
+        private void ResetSplashScreen()
+        {
+            pauseWooshTime = 0;
+            wooshSpeed = WOOSHSPEEDDEFAULT;
+            ZoneBgTexturePosition = new Vector2(-ZoneBgTexture.Width, 150);
+            ZoneNumberTexturePosition = new Vector2(1280, ZoneBgTexturePosition.Y + 250);
+            BlackTexturePos1 = Vector2.Zero;
+            BlackTexturePos2 = new Vector2(640, 0);
+            CanDrawSplashScreen = false;
+            pauseWoosh = false;
         }
 
         /// <summary>
@@ -374,6 +382,9 @@ namespace XboxGameTemplate
         public void GoBackToMapMenu()
         {
             ResetCurrentLevel();
+            // Left from the pause menu while the zone banner was still up: the banner is dropped,
+            // so the map does not carry on into the level at the next visit.
+            ResetSplashScreen();
 
             CurrentGameMode = GameMode.InMap;
             CanDrawTransition = true;
@@ -408,6 +419,15 @@ namespace XboxGameTemplate
             PlayerPosition = LevelPointsList[CurrentPlayerZone][CurrentPlayerLevel];
             NewKB = Keyboard.GetState();
             NewGP = GamePad.GetState(MenuScreen.activeControllerIndex);
+
+            // Once a level is chosen its banner slides in over the map, which then takes no input:
+            // the marker can't move on to another level (in trial, one not unlocked).
+            if (CanDrawSplashScreen)
+            {
+                OldKB = NewKB;
+                OldGP = NewGP;
+                return;
+            }
 
             // Recomputed every frame, so a purchase made mid-session lifts the limits at once.
             if (Guide.IsTrialMode)

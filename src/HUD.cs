@@ -279,10 +279,11 @@ namespace XboxGameTemplate
             //Draw you completed prompt!
             if (ShowCompletionPrompt)
             {
-                // The time spent is the full level time minus the time left. With 300 seconds and
-                // 3:20 left, m is 1 and s is 40, showing 1:40.
-                int m = ALevel.LevelTime / 60 - GameTimerMinutes - 1;
-                int s = 60 - GameTimerSeconds;
+                // The time spent is the full level time minus the whole seconds left. With 300
+                // seconds and 3:20 left it shows 1:40; with 4:00 left, 1:00 (not 0:60).
+                int spent = ALevel.LevelTime - (GameTimerMinutes * 60 + GameTimerSeconds);
+                int m = spent / 60;
+                int s = spent % 60;
 
                 spritebatch.Draw(CompletionSprite, CompletionSpritePosition, Color.White);
                 spritebatch.DrawString(CompletionFont, string.Format(CompletionStrings, PlayerScore, PlayerDeaths, m + ":" + s.ToString("00"), ALevel.UNLOCKED_ACHIEVEMENTS), CompletionStringsPosition, Color.White);
