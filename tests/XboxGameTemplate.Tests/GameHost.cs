@@ -46,7 +46,8 @@ namespace XboxGameTemplate.Tests
         public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "xgt-tests-" + Environment.ProcessId);
         static GamePadState pad;
         static KeyboardState keys;
-        static int frames, draws;
+        static int frames;
+        static int draws;
         static readonly ConcurrentQueue<Action> work = new ConcurrentQueue<Action>();
         static Exception crash;
         static readonly object startLock = new object();
@@ -69,7 +70,7 @@ namespace XboxGameTemplate.Tests
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", Type.EmptyTypes), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Keyboard).GetMethod("GetState", new[] { typeof(PlayerIndex) }), new HarmonyMethod(typeof(GameHost), nameof(KeysPrefix)));
                 harmony.Patch(typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(UpdatePostfix)));
-                harmony.Patch(typeof(Game1).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(DrawPostfix)));
+                harmony.Patch(typeof(Game1).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(GameHost), nameof(DrawnFramePostfix)));
                 harmony.Patch(typeof(SpriteBatch).GetMethod("DrawString", new[] { typeof(SpriteFont), typeof(string), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawStringPrefix)));
                 harmony.Patch(typeof(SpriteBatch).GetMethod("Draw", new[] { typeof(Texture2D), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(GameHost), nameof(DrawPrefix)));
                 var thread = GameThread = new Thread(() =>
@@ -114,19 +115,29 @@ namespace XboxGameTemplate.Tests
             if (texture.Name != null) drawn[texture.Name] = true;
         }
 
-        static void DrawPostfix()
+        /// <summary>
+        /// The strings and asset names of the textures drawn over the next few drawn frames. It
+        /// counts draws, not updates: after a slow update the game catches up with several updates
+        /// and one draw.
+        /// </summary>
+        public static ICollection<string> Drawn(int frameCount = 3)
+        {
+            DrawFrames(1);
+            drawn.Clear();
+            DrawFrames(frameCount);
+            return drawn.Keys;
+        }
+
+        static void DrawnFramePostfix()
         {
             Interlocked.Increment(ref draws);
         }
 
-        /// <summary>The strings and asset names of the textures drawn in the next few drawn frames.</summary>
-        public static ICollection<string> Drawn(int frameCount = 3)
+        /// <summary>Waits until the game has drawn this many more frames.</summary>
+        public static void DrawFrames(int count)
         {
-            Frames(1);
-            drawn.Clear();
-            int end = Volatile.Read(ref draws) + frameCount;
-            Until(() => Volatile.Read(ref draws) >= end);
-            return drawn.Keys;
+            int end = Volatile.Read(ref draws) + count;
+            Until(() => Volatile.Read(ref draws) >= end, 30);
         }
 
         static void UpdatePostfix()
@@ -282,7 +293,7 @@ namespace XboxGameTemplate.Tests
             Until(() => Room.CurrentGameMode == GameRoom.GameMode.InGame && !Field<bool>(Room, "CanDrawSplashScreen"));
             ALevel playing = LevelAt(zone, level);
             if (Field<bool>(playing, "ShowIntro")) Press(Keys.Back);
-            Until(() => Field<bool>(playing, "CanStartGame"));
+            Until(() => Field<bool>(playing, "CanStartGame"), 20);
             return playing;
         }
     }
