@@ -196,6 +196,7 @@ namespace XboxGameTemplate.Classes.Player
         {
             Position = position;
             Velocity = Vector2.Zero;
+            previousBottom = 0;
             IsDead = false;
             IsActive = true;
             IsDying = false;

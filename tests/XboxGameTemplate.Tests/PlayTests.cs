@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using XboxGameTemplate.Classes.Player;
+using Xunit;
+using static XboxGameTemplate.Tests.GameHost;
+
+namespace XboxGameTemplate.Tests
+{
+    /// <summary>
+    /// Play (job 9) in the levels as GameRoom builds them. 1-1 has, on its floor (row 118) and
+    /// left of the start, FastRun, HighJump, Invulnurable, TimeStop at x 32..224; to the right the
+    /// block (12,117), switch S1 (14,118), unstable platforms (15..16,114), lava (17,118), shock
+    /// (20,118), door D1 (32,117) and a falling block over x 1088; a gun fires along y 3404.
+    /// </summary>
+    public class PlayTests
+    {
+        static void Put(Player p, float x, float y, int frames = 20)
+        {
+            OnGame(() => p.Position = new Vector2(x, y));
+            Frames(frames);
+        }
+
+        /// <summary>Where the player is between two frames.</summary>
+        static Vector2 Where(Player p)
+        {
+            return OnGame(() => p.Position);
+        }
+
+        static Platform At(ALevel level, int x, int y)
+        {
+            return OnGame(() => level.GetPlatformAtPosition(x, y));
+        }
+
+        /// <summary>The player meets a hazard, dies and is back, no longer blinking.</summary>
+        static void Kills(Player p, Action meet)
+        {
+            int deaths = p.DeathCount;
+            meet();
+            Until(() => p.IsDying, 3);
+            Until(() => p.DeathCount > deaths);
+            Frames(1);
+            Until(() => !p.BlinkingFromDeath);
+            Frames(1);
+        }
+
+        static string Effects(Player p)
+        {
+            return FormattableString.Invariant($"{Field<float>(p, "MaxMoveSpeed")} {Field<float>(p, "MoveAcceleration")} {Field<float>(p, "MaxJumpTime")} {p.IsInvulnurable} {p.HasStoppdTime}");
+        }
+
+        [Fact]
+        public void RunningAndJumpingTakesACoinShownOnTheHudUntilTimeRunsOutAndPauses()
+        {
+            ALevel level = PlayLevel(0, 0);
+            Player p = level.PlayerList[0];
+            HoldKeys(Keys.Right);
+            Frames(30);
+            Assert.Equal(340, Where(p).X);
+            // Over the block onto the unstable platforms, where a coin lies.
+            HoldKeys(Keys.Right, Keys.Up);
+            Until(() => p.CoinCount == 1);
+            HoldKeys();
+            Frames(1);
+            Assert.Equal(10, p.Points);
+            Assert.Equal(10, Assert.Single(Field<List<PlayerPoint>>(level, "PlayerPointList")).Point);
+            var hud = Drawn(40);
+            Assert.Contains("10", hud);
+            Assert.Contains("1/12", hud);
+            Assert.Contains(hud, s => s.StartsWith("9:5"));
+            Assert.Contains("Sprites/HUD/miniPlayer", hud);
+            Assert.Contains("Sprites/HUD/powerupBorder", hud);
+            OnGame(() => level.TimeRemaining = 0.05);
+            Until(() => Menu.pauseGame);
+            Assert.True(Room.TimeIsUp);
+            var end = Drawn(40);
+            Assert.Contains("Sprites/HUD/timesup", end);
+            Assert.Contains("0:00", end);
+        }
+
+        [Fact]
+        public void PowerUpsAreTakenWithXUsedWithSOrRBAndWearOffAfterThreeSeconds()
+        {
+            ALevel level = PlayLevel(0, 0);
+            Player p = level.PlayerList[0];
+            string normal = Effects(p);
+            string[] boosted = { "4000 28000 0.4 False False", "2000 14000 0.8 False False", "2000 14000 0.4 True False", "2000 14000 0.4 False True" };
+            for (int i = 0; i < 4; i++)
+            {
+                Put(p, 32 + 64 * i, 3700);
+                if (i % 2 == 0) Press(Keys.X); else Press(Buttons.X);
+                PowerUp taken = Assert.Single(p.PowerupList);
+                Assert.Equal(taken.Position.X, p.ResetPosition.X);
+                Assert.Equal("Sprites/PowerUps/" + taken.POWERUP_TYPE, Field<Texture2D>(level.MyHUD, "PowerupSprite").Name);
+                Assert.Equal(normal, Effects(p));
+                if (i % 2 == 0) Press(Keys.S); else Press(Buttons.RightShoulder);
+                double clock = level.TimeRemaining;
+                Frames(150);
+                Assert.Equal(boosted[i], Effects(p));
+                Assert.Equal(i == 3, clock == level.TimeRemaining);
+                Assert.NotEqual(0, Field<Rectangle>(level.MyHUD, "powerupBarInner").Width);
+                Frames(45);
+                Assert.Empty(p.PowerupList);
+                Assert.Equal(normal, Effects(p));
+                Assert.Equal(0, Field<Rectangle>(level.MyHUD, "powerupBarInner").Width);
+            }
+        }
+
+        [Fact]
+        public void LavaShockFireBulletsAndFallingBlocksKillUnlessInvulnerable()
+        {
+            ALevel level = PlayLevel(0, 0);
+            Player p = level.PlayerList[0];
+            // Fireballs set platforms burning in world 4; here the floor tile at (18,118) is set so.
+            Platform floor = At(level, 18, 118);
+            Action burn = () => OnGame(() => floor.IsOnFire = true);
+            Gun gun = Field<List<Gun>>(level, "GunList")[0];
+            Put(p, 160, 3700);
+            Press(Keys.X);
+            Press(Keys.S);
+            foreach (int x in new[] { 540, 576, 640 })
+            {
+                burn();
+                Put(p, x, 3700, 30);
+                Assert.False(p.IsDying);
+            }
+            Put(p, 300, 3700, 0);
+            Until(() => p.PowerupList.Count == 0 && !p.IsInvulnurable, 5);
+            Assert.Equal(0, p.DeathCount);
+            Kills(p, () => Put(p, 540, 3700, 0));
+            Kills(p, () => { burn(); Put(p, 576, 3700, 0); });
+            Kills(p, () => Put(p, 640, 3700, 0));
+            Until(() => gun.BulletList.Count > 0);
+            Kills(p, () => OnGame(() => p.Position = gun.BulletList[0].boundingRect.Location.ToVector2() - new Vector2(20, 20)));
+            Kills(p, () => Put(p, 1090, 3700, 0));
+        }
+
+        [Fact]
+        public void DeathReturnsToTheCheckpointAndBringsBackBrokenPlatformsOpenedDoorsAndFallenBlocks()
+        {
+            ALevel level = PlayLevel(0, 0);
+            Player p = level.PlayerList[0];
+            Put(p, 32, 3700);
+            Press(Keys.X);
+            float checkpoint = p.ResetPosition.X;
+            Platform door = At(level, 32, 117);
+            Put(p, 456, 3700, 0);
+            Until(() => !level.PlatFormList.Contains(door));
+            Platform unstable = At(level, 15, 114);
+            Put(p, 482, 3590, 0);
+            Until(() => !level.PlatFormList.Contains(unstable), 5);
+            var blocks = Field<List<FallingBlock>>(level, "fallingBlockList");
+            Kills(p, () => Put(p, 1090, 3700, 0));
+            Assert.Equal(new Vector2(checkpoint, 3730), Where(p));
+            Assert.False(blocks[0].IsActivated);
+            Assert.False(Assert.IsType<SwitchPlatform>(At(level, 32, 117)).IsActivated);
+            Assert.False(Assert.IsType<UnstablePlatform>(At(level, 15, 114)).IsBroken);
+            Kills(p, () => Press(Keys.Q));
+            Kills(p, () => Press(Buttons.LeftShoulder));
+            Assert.Equal(new Vector2(checkpoint, 3730), Where(p));
+            // 3-1 starts on its top floor (row 1): a death lower down respawns there, standing.
+            Guide.IsTrialMode = false;
+            try
+            {
+                level = PlayLevel(2, 0);
+                p = level.PlayerList[0];
+                Put(p, 130, 100, 60);
+                Assert.Equal(114, Where(p).Y);
+                Kills(p, () => Press(Keys.Q));
+                Frames(30);
+                Assert.Equal(new Vector2(608, -14), Where(p));
+            }
+            finally { Guide.IsTrialMode = true; }
+        }
+
+        [Fact]
+        public void ConveyersMovingPlatformsAndBubblesCarryThePlayer()
+        {
+            Guide.IsTrialMode = false;
+            try
+            {
+                // 3-1: conveyers right at (30,1), left at (34,1), the block (32,0) on the top
+                // floor; a moving platform at (4,13); a bubble at (8,7).
+                ALevel level = PlayLevel(2, 0);
+                Player p = level.PlayerList[0];
+                Put(p, 960, -15, 30);
+                Assert.InRange(Where(p).X, 980, 985);
+                Put(p, 1088, -15, 30);
+                Assert.True(Where(p).X < 1088);
+                Platform moving = OnGame(() => level.PlatFormList.Find(q => q is HorizontalPlatform));
+                OnGame(() => p.Position = new Vector2(moving.Position.X, 370));
+                float x = Where(p).X;
+                Frames(40);
+                Assert.NotEqual(x, Where(p).X);
+                Assert.InRange(OnGame(() => p.Position.X - moving.Position.X), -4, 4);
+                FallingBlock bubble = Field<List<FallingBlock>>(level, "fallingBlockList")[0];
+                Put(p, 266, 180, 0);
+                Until(() => p.IsStuckInBubble);
+                float y = Where(p).Y;
+                Frames(60);
+                Assert.True(p.IsStuckInBubble && Where(p).Y < y - 50);
+                Until(() => bubble.HasBurst);
+                Frames(2);
+                Assert.False(p.IsStuckInBubble);
+                Assert.True(p.IsActive);
+            }
+            finally { Guide.IsTrialMode = true; }
+        }
+    }
+}
