@@ -221,7 +221,7 @@ namespace XboxGameTemplate
 
         void UpdateMiniMapFalling(GameTime gameTime)
         {
-            float percentOfMap = Math.Abs(PlayerPosition.Y - MapHeight) / MapHeight;
+            float percentOfMap = PlayerPosition.Y / MapHeight;
             // Falling: the marker moves down from the minimap top as Y changes, the reverse of
             // climbing.
             MinimapPlayerPosition = new Vector2((MinimapPosition.X - (MinimapPlayer.Width / 2)) + (MinimapPlayer.Width / 4) + 2, (MinimapPosition.Y) + (percentOfMap * MinimapSprite.Height));

@@ -160,6 +160,8 @@ namespace XboxGameTemplate.Tests
             Assert.False(Assert.IsType<UnstablePlatform>(At(level, 15, 114)).IsBroken);
             Kills(p, () => Press(Keys.Q));
             Kills(p, () => Press(Buttons.LeftShoulder));
+            // Invulnerable in the blink after a death, a self-destruct still ends at the checkpoint.
+            Kills(p, () => { OnGame(() => p.BlinkingFromDeath = true); Press(Keys.Q); });
             Assert.Equal(new Vector2(checkpoint, 3730), Where(p));
             // 3-1 starts on its top floor (row 1): a death lower down respawns there, standing.
             Guide.IsTrialMode = false;

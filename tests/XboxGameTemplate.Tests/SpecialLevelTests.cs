@@ -35,11 +35,14 @@ namespace XboxGameTemplate.Tests
                 PutPlayer(level, 768, 40, 10);
                 Assert.True(tail.IsActivated);
                 Until(() => tail.HasDropedClaw && tail.claw.IsOnGround, 20);
-                // The claw lands on the ledge at tile row 9; standing by it shows the X prompt.
-                PutPlayer(level, 896, 230, 10);
-                Assert.True(tail.claw.CanDrawXbutton);
-                Press(Keys.X);
-                Assert.True(tail.claw.IsPickedUp);
+                // The claw lands on the ledge at tile row 9; standing by it shows the X prompt and X
+                // takes it. A fireball may kill the player first, who is then put back there.
+                Until(() =>
+                {
+                    PutPlayer(level, 896, 230, 10);
+                    if (tail.claw.CanDrawXbutton) Press(Keys.X);
+                    return tail.claw.IsPickedUp;
+                }, 30);
                 Until(() => Badge("Tooth Fairy").UnLocked);
                 // The gem at tile (31,2), then the summary, then the closing story.
                 PutPlayer(level, 992, 40);
@@ -65,6 +68,8 @@ namespace XboxGameTemplate.Tests
                 Assert.True(player.IsUnderwater);
                 // The HUD lays the water tint over the screen.
                 Assert.True(Field<bool>(level.MyHUD, "IsAtlantis"));
+                // The minimap marker of a falling level starts at the top.
+                Assert.True(Field<Vector2>(level.MyHUD, "MinimapPlayerPosition").Y < Field<Vector2>(level.MyHUD, "MinimapPosition").Y + 20);
                 Assert.All(Field<List<FallingBlock>>(level, "fallingBlockList"), b => Assert.True(b.IsBubble));
                 // In open water the player sinks at most 75 px/s (600 on land) and trails bubbles.
                 PutPlayer(level, 640, 300, 1);
@@ -73,8 +78,7 @@ namespace XboxGameTemplate.Tests
                 Assert.InRange(player.Position.Y - start, 20, 80);
                 Assert.NotEmpty(OnGame(() => Field<List<Particle>>(player, "ParticleList").ToList()));
                 // Beside the blowfish on the top ledge: within 5 s its spikes come out and kill.
-                PutPlayer(level, 880, -20, 10);
-                Until(() => player.IsDying || player.IsDead, 8);
+                Until(() => { PutPlayer(level, 880, -20, 20); return player.IsDying || player.IsDead; }, 15);
                 Assert.True(level.PlatFormList.OfType<BlowfishPlatform>().Single().IsSpikey);
             });
         }

@@ -262,14 +262,6 @@ namespace XboxGameTemplate.Classes.Player
 
             ApplyPhysics(gameTime);
 
-            // Invulnerability cancels a death set during physics this frame and hands control
-            // back.
-            if (IsDead && IsInvulnurable == true)
-            {
-                this.IsDead = false;
-                this.IsActive = true;
-            }
-
             if (IsDead || IsDying)
             {
                 IsActive = false;
