@@ -109,8 +109,7 @@ namespace XboxGameTemplate
         private Texture2D endIntroBg;
         private Texture2D EndIntroText;
         /// <summary>
-        /// A second each for 4, 3, 2, 1 and GO!. From 4000 the 4 lasted only the frame before the
-        /// first update, hidden under the zone banner, so the countdown read 3-2-1-GO.
+        /// A second each for 4, 3, 2, 1 and GO!.
         /// </summary>
         private int StartGameTimer = 5000;
         /// <summary>

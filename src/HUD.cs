@@ -280,7 +280,7 @@ namespace XboxGameTemplate
             if (ShowCompletionPrompt)
             {
                 // The time spent is the full level time minus the whole seconds left. With 300
-                // seconds and 3:20 left it shows 1:40; with 4:00 left, 1:00 (not 0:60).
+                // seconds and 3:20 left it shows 1:40; with 4:00 left, 1:00.
                 int spent = ALevel.LevelTime - (GameTimerMinutes * 60 + GameTimerSeconds);
                 int m = spent / 60;
                 int s = spent % 60;
