@@ -71,8 +71,7 @@ namespace XboxGameTemplate.Tests
         [Fact]
         public void OutsideTrialTheFileIsWrittenWhenALevelIsFinishedOrLeftAndReadBackInTrialNot()
         {
-            Guide.IsTrialMode = false;
-            try
+            OutsideTrial(() =>
             {
                 ALevel level = PlayLevel(0, 0);
                 DeleteSave();
@@ -100,8 +99,7 @@ namespace XboxGameTemplate.Tests
                 Until(() => Badge("Immortal").UnLocked);
                 ToHomeMenu();
                 Until(() => File.Exists(AchFile));
-            }
-            finally { Guide.IsTrialMode = true; }
+            });
 
             ALevel trial = PlayLevel(0, 0);
             DeleteSave();

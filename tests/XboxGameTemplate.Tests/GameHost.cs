@@ -13,6 +13,7 @@ using HarmonyLib;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using XboxGameTemplate;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 using Xunit.Abstractions;
@@ -105,14 +106,39 @@ namespace XboxGameTemplate.Tests
             return false;
         }
 
-        static void DrawStringPrefix(string text)
+        static volatile List<(string name, Vector2 at)> drawing;
+        static volatile Action everyUpdate;
+
+        static void DrawStringPrefix(string text, Vector2 position)
         {
             drawn[text] = true;
+            var d = drawing;
+            if (d != null) lock (d) d.Add((text, position));
         }
 
-        static void DrawPrefix(Texture2D texture)
+        static void DrawPrefix(Texture2D texture, Vector2 position)
         {
             if (texture.Name != null) drawn[texture.Name] = true;
+            var d = drawing;
+            if (d != null) lock (d) d.Add((texture.Name, position));
+        }
+
+        /// <summary>The textures (by asset name) and strings drawn while the action runs, in order, with where.</summary>
+        public static List<(string name, Vector2 at)> Drawing(Action during)
+        {
+            var d = new List<(string, Vector2)>();
+            drawing = d;
+            try { during(); } finally { drawing = null; }
+            lock (d) return d.ToList();
+        }
+
+        /// <summary>Samples the game after every update while the action runs (a loaded machine runs several between two draws).</summary>
+        public static List<T> EveryUpdate<T>(Func<T> sample, Action during)
+        {
+            var samples = new List<T>();
+            everyUpdate = () => { lock (samples) samples.Add(sample()); };
+            try { during(); } finally { everyUpdate = null; }
+            lock (samples) return samples.ToList();
         }
 
         /// <summary>
@@ -143,6 +169,7 @@ namespace XboxGameTemplate.Tests
         static void UpdatePostfix()
         {
             while (work.TryDequeue(out Action a)) a();
+            everyUpdate?.Invoke();
             Interlocked.Increment(ref frames);
         }
 
@@ -208,23 +235,34 @@ namespace XboxGameTemplate.Tests
             keys = new KeyboardState(held);
         }
 
-        public static T Field<T>(object target, string name)
+        /// <summary>A field of the object (or, given a type, a static field), declared by it or a base.</summary>
+        static FieldInfo FieldOf(object target, string name)
         {
             Type type = target as Type ?? target.GetType();
-            FieldInfo f = null;
-            for (Type t = type; f == null && t != null; t = t.BaseType)
-                f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-            if (f == null) throw new MissingFieldException(type.Name, name);
-            return (T)f.GetValue(target is Type ? null : target);
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+                if (f != null) return f;
+            }
+            throw new MissingFieldException(type.Name, name);
+        }
+
+        public static T Field<T>(object target, string name)
+        {
+            return (T)FieldOf(target, name).GetValue(target is Type ? null : target);
         }
 
         public static void SetField(object target, string name, object value)
         {
-            Type type = target as Type ?? target.GetType();
-            FieldInfo f = null;
-            for (Type t = type; f == null && t != null; t = t.BaseType)
-                f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-            f.SetValue(target is Type ? null : target, value);
+            FieldOf(target, name).SetValue(target is Type ? null : target, value);
+        }
+
+        /// <summary>Runs the test outside trial, as only a test's own call may set it, and puts trial back.</summary>
+        public static void OutsideTrial(Action test)
+        {
+            Guide.IsTrialMode = false;
+            try { test(); }
+            finally { Guide.IsTrialMode = true; }
         }
 
         /// <summary>

@@ -16,47 +16,6 @@ namespace XboxGameTemplate.Tests
     /// <summary>Helpers for the world map and level flow tests.</summary>
     internal static class Flow
     {
-        static volatile List<(string name, Vector2 at)> drawing;
-        static volatile Action everyUpdate;
-        static bool patched;
-
-        static void Patch()
-        {
-            lock (typeof(Flow))
-            {
-                if (patched) return;
-                var harmony = new Harmony("xgt.tests.flow");
-                harmony.Patch(typeof(SpriteBatch).GetMethod("Draw", new[] { typeof(Texture2D), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(Flow), nameof(DrawPrefix)));
-                harmony.Patch(typeof(SpriteBatch).GetMethod("DrawString", new[] { typeof(SpriteFont), typeof(string), typeof(Vector2), typeof(Color) }), new HarmonyMethod(typeof(Flow), nameof(StringPrefix)));
-                harmony.Patch(typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance), postfix: new HarmonyMethod(typeof(Flow), nameof(UpdatePostfix)));
-                patched = true;
-            }
-        }
-
-        static void DrawPrefix(Texture2D texture, Vector2 position) { var d = drawing; if (d != null) lock (d) d.Add((texture.Name, position)); }
-        static void StringPrefix(string text, Vector2 position) { var d = drawing; if (d != null) lock (d) d.Add((text, position)); }
-        static void UpdatePostfix() { everyUpdate?.Invoke(); }
-
-        /// <summary>The textures (by asset name) and strings drawn while the action runs, in order.</summary>
-        public static List<(string name, Vector2 at)> Drawing(Action during)
-        {
-            Patch();
-            var d = new List<(string, Vector2)>();
-            drawing = d;
-            try { during(); } finally { drawing = null; }
-            lock (d) return d.ToList();
-        }
-
-        /// <summary>Samples the game after every update while the action runs (a loaded machine runs several between two draws).</summary>
-        public static List<T> EveryUpdate<T>(Func<T> sample, Action during)
-        {
-            Patch();
-            var samples = new List<T>();
-            everyUpdate = () => { lock (samples) samples.Add(sample()); };
-            try { during(); } finally { everyUpdate = null; }
-            lock (samples) return samples.ToList();
-        }
-
         public static T Get<T>(object o, string name) { return OnGame(() => Field<T>(o, name)); }
 
         /// <summary>Marks the first count levels (zone-major order) beaten and the rest not.</summary>
@@ -140,9 +99,9 @@ namespace XboxGameTemplate.Tests
             Flow.MarkerHome();
             ALevel level = LevelAt(0, 0);
             List<string> drawn = null;
-            var splash = Flow.EveryUpdate(() => (on: Field<bool>(Room, "CanDrawSplashScreen"), pause: Field<bool>(Room, "pauseWoosh"),
+            var splash = EveryUpdate(() => (on: Field<bool>(Room, "CanDrawSplashScreen"), pause: Field<bool>(Room, "pauseWoosh"),
                     banner: Field<Vector2>(Room, "ZoneBgTexturePosition").X, story: Field<Vector2>(level, "IntroTextPosition").Y, mode: Room.CurrentGameMode),
-                () => drawn = Flow.Drawing(() => { Press(Keys.Enter); Until(() => !Field<bool>(Room, "CanDrawSplashScreen"), 10); }).Select(d => d.name).ToList());
+                () => drawn = Drawing(() => { Press(Keys.Enter); Until(() => !Field<bool>(Room, "CanDrawSplashScreen"), 10); }).Select(d => d.name).ToList());
             Assert.Contains("Sprites/HUD/zonebg1", drawn);
             Assert.Contains("Sprites/HUD/zonenumber11", drawn);
             // In over the map, a second of game time at rest with the level not yet updated, then
@@ -164,7 +123,7 @@ namespace XboxGameTemplate.Tests
             float startX = OnGame(() => level.PlayerList[0].Position.X);
             HoldKeys(Keys.Right);
             List<(bool, float)> moves = null;
-            var countdown = Flow.Drawing(() => moves = Flow.EveryUpdate(() => (Field<bool>(level, "CanStartGame"), level.PlayerList[0].Position.X), () =>
+            var countdown = Drawing(() => moves = EveryUpdate(() => (Field<bool>(level, "CanStartGame"), level.PlayerList[0].Position.X), () =>
             {
                 Press(Buttons.B);
                 Until(() => Field<bool>(level, "CanStartGame"), 20);
@@ -244,7 +203,7 @@ namespace XboxGameTemplate.Tests
                 Press(Keys.Enter);
                 Until(() => Room.CurrentGameMode == GameRoom.GameMode.InMap && !Room.CanDrawTransition);
                 Assert.Equal(Enumerable.Range(0, 16).Select(i => i == 0), Flow.BeatenFlags());
-                var locks = Flow.Drawing(() => DrawFrames(2)).Where(d => d.name == "Sprites/HUD/miniLock").Select(d => d.at).ToList();
+                var locks = Drawing(() => DrawFrames(2)).Where(d => d.name == "Sprites/HUD/miniLock").Select(d => d.at).ToList();
                 Assert.DoesNotContain(Flow.Point("1-2") + new Vector2(5, 0), locks);
                 Assert.Contains(Flow.Point("1-3") + new Vector2(5, 0), locks);
                 Press(Keys.Right);

@@ -164,8 +164,7 @@ namespace XboxGameTemplate.Tests
             Kills(p, () => { OnGame(() => p.BlinkingFromDeath = true); Press(Keys.Q); });
             Assert.Equal(new Vector2(checkpoint, 3730), Where(p));
             // 3-1 starts on its top floor (row 1): a death lower down respawns there, standing.
-            Guide.IsTrialMode = false;
-            try
+            OutsideTrial(() =>
             {
                 level = PlayLevel(2, 0);
                 p = level.PlayerList[0];
@@ -174,15 +173,13 @@ namespace XboxGameTemplate.Tests
                 Kills(p, () => Press(Keys.Q));
                 Frames(30);
                 Assert.Equal(new Vector2(608, -14), Where(p));
-            }
-            finally { Guide.IsTrialMode = true; }
+            });
         }
 
         [Fact]
         public void ConveyersMovingPlatformsAndBubblesCarryThePlayer()
         {
-            Guide.IsTrialMode = false;
-            try
+            OutsideTrial(() =>
             {
                 // 3-1: conveyers right at (30,1), left at (34,1), the block (32,0) on the top
                 // floor; a moving platform at (4,13); a bubble at (8,7).
@@ -208,8 +205,7 @@ namespace XboxGameTemplate.Tests
                 Frames(2);
                 Assert.False(p.IsStuckInBubble);
                 Assert.True(p.IsActive);
-            }
-            finally { Guide.IsTrialMode = true; }
+            });
         }
     }
 }

@@ -13,14 +13,6 @@ namespace XboxGameTemplate.Tests
 {
     public class SpecialLevelTests
     {
-        /// <summary>Worlds 3 and 4 start only outside trial: runs the test so, then puts trial back.</summary>
-        static void OutsideTrial(Action test)
-        {
-            Guide.IsTrialMode = false;
-            try { test(); }
-            finally { Guide.IsTrialMode = true; }
-        }
-
         [Fact]
         public void FinalLevelCallersBringTheTailItsClawIsTakenAndTheClosingStoryCompletesIt()
         {

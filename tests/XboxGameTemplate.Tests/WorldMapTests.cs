@@ -15,14 +15,14 @@ namespace XboxGameTemplate.Tests
         static void AssertLocked(int from, int to, int except = -1)
         {
             var expected = Enumerable.Range(from, to - from + 1).Where(i => i != except).Select(i => Flow.Point((i / 4 + 1) + "-" + (i % 4 + 1)) + new Vector2(5, 0));
-            var drawn = Flow.Drawing(() => DrawFrames(2)).Where(d => d.name == "Sprites/HUD/miniLock").Select(d => d.at).Distinct();
+            var drawn = Drawing(() => DrawFrames(2)).Where(d => d.name == "Sprites/HUD/miniLock").Select(d => d.at).Distinct();
             Assert.Equal(expected.OrderBy(v => v.X), drawn.OrderBy(v => v.X));
         }
 
         /// <summary>Asserts the marker is drawn on the level and the label names it.</summary>
         static void AssertOn(string label)
         {
-            var drawn = Flow.Drawing(() => DrawFrames(2));
+            var drawn = Drawing(() => DrawFrames(2));
             Assert.Contains((label, new Vector2(1073, 546)), drawn);
             Assert.Contains(("Sprites/Menu/mapPlayer", Flow.Point(label)), drawn);
         }
@@ -44,7 +44,7 @@ namespace XboxGameTemplate.Tests
                 OnGame(() => { Room.CurrentPlayerZone = 0; Room.CurrentPlayerLevel = 1; });
                 SetField(Menu, "CurrentIndex", 0);
                 // A second of fading in from black, the keys held back meanwhile.
-                var fade = Flow.EveryUpdate(() => (Menu.LoadLevel && Room.CanDrawTransition, Field<float>(Room, "TransitionAlpha"), Room.CurrentPlayerLevel), () =>
+                var fade = EveryUpdate(() => (Menu.LoadLevel && Room.CanDrawTransition, Field<float>(Room, "TransitionAlpha"), Room.CurrentPlayerLevel), () =>
                 {
                     Press(Buttons.A);
                     HoldKeys(Keys.Left);
