@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -22,8 +23,8 @@ namespace XboxGameTemplate.Tests
         public void BackToMenuWritesTheAwardmentsAndGoesHome()
         {
             string file = Path.Combine(SaveFolder, Global.containerName, Global.achievements);
-            Achievement badge = AchievementRoom.AchievementList[0];
             PlayLevel(0, 0);
+            Achievement badge = AchievementRoom.AchievementList[0];
             Guide.IsTrialMode = false;
             try
             {
@@ -76,9 +77,9 @@ namespace XboxGameTemplate.Tests
             Assert.Contains("Sprites/Menu/retry", Drawn());
             Assert.Equal(time, level.TimeRemaining);
 
-            Press(Buttons.Start);
-            Assert.True(Menu.pauseGame);
-            Until(() => !Menu.pauseGame);
+            // Read in every update: the pause holds through the 500 ms fade after Start.
+            var paused = EveryUpdate(() => Menu.pauseGame, () => { Press(Buttons.Start); Until(() => !Menu.pauseGame); });
+            Assert.True(paused.Count(x => x) >= 31);
             Until(() => level.TimeRemaining < time);
 
             Press(Buttons.Start);

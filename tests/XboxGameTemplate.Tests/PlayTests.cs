@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -40,8 +41,8 @@ namespace XboxGameTemplate.Tests
         {
             int deaths = p.DeathCount;
             meet();
-            Until(() => p.IsDying, 3);
-            Until(() => p.DeathCount > deaths);
+            // Dying lasts only 500 ms, so the death is waited for by its count.
+            Until(() => p.DeathCount > deaths, 5);
             Frames(1);
             Until(() => !p.BlinkingFromDeath);
             Frames(1);
@@ -96,16 +97,20 @@ namespace XboxGameTemplate.Tests
                 Assert.Equal(taken.Position.X, p.ResetPosition.X);
                 Assert.Equal("Sprites/PowerUps/" + taken.POWERUP_TYPE, Field<Texture2D>(level.MyHUD, "PowerupSprite").Name);
                 Assert.Equal(normal, Effects(p));
-                if (i % 2 == 0) Press(Keys.S); else Press(Buttons.RightShoulder);
-                double clock = level.TimeRemaining;
-                Frames(150);
-                Assert.Equal(boosted[i], Effects(p));
-                Assert.Equal(i == 3, clock == level.TimeRemaining);
-                Assert.NotEqual(0, Field<Rectangle>(level.MyHUD, "powerupBarInner").Width);
-                Frames(45);
+                // The effect, the HUD bar and the clock, read in every update while it lasts.
+                var used = EveryUpdate(() => (effects: Effects(p), bar: Field<Rectangle>(level.MyHUD, "powerupBarInner").Width, clock: level.TimeRemaining), () =>
+                {
+                    if (i % 2 == 0) Press(Keys.S); else Press(Buttons.RightShoulder);
+                    Frames(200);
+                });
+                var boost = used.SkipWhile(u => u.effects == normal).TakeWhile(u => u.effects != normal).ToList();
+                // 3 s of 16 ms updates, the bar running down from full to empty.
+                Assert.InRange(boost.Count, 186, 190);
+                Assert.All(boost, u => Assert.Equal(boosted[i], u.effects));
+                Assert.True(boost[0].bar > boost[100].bar && boost[100].bar > 0);
+                Assert.Equal(i == 3, boost[0].clock == boost.Last().clock);
                 Assert.Empty(p.PowerupList);
-                Assert.Equal(normal, Effects(p));
-                Assert.Equal(0, Field<Rectangle>(level.MyHUD, "powerupBarInner").Width);
+                Assert.Equal((normal, 0), (used.Last().effects, used.Last().bar));
             }
         }
 
@@ -190,18 +195,16 @@ namespace XboxGameTemplate.Tests
                 Put(p, 1088, -15, 30);
                 Assert.True(Where(p).X < 1088);
                 Platform moving = OnGame(() => level.PlatFormList.Find(q => q is HorizontalPlatform));
+                // Read in every update, as the platform turns back at its ends.
                 OnGame(() => p.Position = new Vector2(moving.Position.X, 370));
-                float x = Where(p).X;
-                Frames(40);
-                Assert.NotEqual(x, Where(p).X);
-                Assert.InRange(OnGame(() => p.Position.X - moving.Position.X), -4, 4);
+                var ride = EveryUpdate(() => (p.Position.X, moving.Position.X), () => Frames(40));
+                Assert.True(ride.Select(r => r.Item1).Distinct().Count() > 10);
+                Assert.InRange(ride.Last().Item1 - ride.Last().Item2, -4, 4);
                 FallingBlock bubble = Field<List<FallingBlock>>(level, "fallingBlockList")[0];
+                // Read in every update, as the bubble bursts after 2 s.
                 Put(p, 266, 180, 0);
-                Until(() => p.IsStuckInBubble);
-                float y = Where(p).Y;
-                Frames(60);
-                Assert.True(p.IsStuckInBubble && Where(p).Y < y - 50);
-                Until(() => bubble.HasBurst);
+                var bubbled = EveryUpdate(() => (p.IsStuckInBubble, p.Position.Y), () => Until(() => bubble.HasBurst)).SkipWhile(r => !r.Item1).TakeWhile(r => r.Item1).ToList();
+                Assert.True(bubbled.Last().Item2 < bubbled[0].Item2 - 50);
                 Frames(2);
                 Assert.False(p.IsStuckInBubble);
                 Assert.True(p.IsActive);

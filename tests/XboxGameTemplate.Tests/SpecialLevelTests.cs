@@ -64,14 +64,17 @@ namespace XboxGameTemplate.Tests
                 Assert.True(Field<Vector2>(level.MyHUD, "MinimapPlayerPosition").Y < Field<Vector2>(level.MyHUD, "MinimapPosition").Y + 20);
                 Assert.All(Field<List<FallingBlock>>(level, "fallingBlockList"), b => Assert.True(b.IsBubble));
                 // In open water the player sinks at most 75 px/s (600 on land) and trails bubbles.
+                // Read in every update, so that it is 60 of them.
                 PutPlayer(level, 640, 300, 1);
-                float start = player.Position.Y;
-                Frames(60);
-                Assert.InRange(player.Position.Y - start, 20, 80);
+                var sink = EveryUpdate(() => player.Position.Y, () => Frames(61));
+                Assert.InRange(sink[60] - sink[0], 20, 80);
                 Assert.NotEmpty(OnGame(() => Field<List<Particle>>(player, "ParticleList").ToList()));
-                // Beside the blowfish on the top ledge: within 5 s its spikes come out and kill.
-                Until(() => { PutPlayer(level, 880, -20, 20); return player.IsDying || player.IsDead; }, 15);
-                Assert.True(level.PlatFormList.OfType<BlowfishPlatform>().Single().IsSpikey);
+                // Beside the blowfish on the top ledge: within 5 s its spikes come out and kill. The
+                // spike is read in the update where the player starts dying, since it goes back in.
+                BlowfishPlatform fish = level.PlatFormList.OfType<BlowfishPlatform>().Single();
+                var spikedAtDeath = EveryUpdate(() => player.IsDying ? fish.IsSpikey && fish.SpikeRect.Intersects(player.BoundingRectangle) : (bool?)null,
+                    () => Until(() => { PutPlayer(level, 880, -20, 20); return player.IsDying || player.IsDead; }, 15));
+                Assert.True(spikedAtDeath.First(s => s != null));
             });
         }
 
@@ -119,8 +122,9 @@ namespace XboxGameTemplate.Tests
                 Until(() => level.PlatFormList.Any(p => p.IsOnFire), 5);
                 Platform burning = level.PlatFormList.First(p => p.IsOnFire);
                 Assert.Equal(new Vector2(320, 3776), burning.Position);
+                // Dying lasts only 500 ms, so the death is waited for by its count.
                 PutPlayer(level, 320, 3720, 1);
-                Until(() => player.IsDying, 2);
+                Until(() => player.DeathCount > 0, 3);
             });
         }
     }
