@@ -300,7 +300,7 @@ namespace XboxGameTemplate
         /// Puts the hazards that change during play back into their map state after a death.
         /// Activated falling blocks are rebuilt at their start positions. Every unstable and
         /// switch/door platform is dropped and recreated from the cached layers, so broken
-        /// platforms and opened doors return.
+        /// platforms and opened doors return. A layer the map lacks is skipped, as at load.
         /// </summary>
         private void ResetUpoDeath()
         {
@@ -322,6 +322,7 @@ namespace XboxGameTemplate
                 }
             }
             int hp;
+            if (StaticPlatformsObjects != null)
             foreach (var i in StaticPlatformsObjects.Objects.Where(p => p.Name.StartsWith("unsNorm")))
             {
                 hp = 0;
@@ -330,6 +331,7 @@ namespace XboxGameTemplate
                 PlatFormList.Add(new UnstablePlatform(GameAssets.GetVectorFromMapObject(i), UnstablePlatformSprite, Platform.TileCollision.Platform,
                        Platform.FloatType.None, hp));
             }
+            if (DynamicPlatformsObjects != null)
             foreach (var i in DynamicPlatformsObjects.Objects)
             {
                 if (i.Name.Contains("unsHor"))
@@ -344,6 +346,7 @@ namespace XboxGameTemplate
             }
             // A switch and its door are paired by the last character of their names. For example,
             // "S1" opens "D1". The flag is true for a switch and false for a door.
+            if (Switches != null)
             foreach (var i in Switches.Objects)
             {
                 if (i.Name.StartsWith("S"))

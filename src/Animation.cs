@@ -51,6 +51,7 @@ namespace XboxGameTemplate
         {
             if (frame <= frameCnt)
             {
+                currFrame = frame;
                 srcRect = new Rectangle(frame * frameWidth, 0, frameWidth, frameHeight);
                 LastFrame = currFrame + 1 == frameCnt;
             }

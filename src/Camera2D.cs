@@ -81,9 +81,8 @@ namespace XboxGameTemplate
             currentPosition.X = (int)MathHelper.SmoothStep(currentPosition.X, (float)(int)(targetPosition.X), delta * 9.0f);
             currentPosition.Y = (int)MathHelper.SmoothStep(currentPosition.Y, (float)(int)(targetPosition.Y), delta * 9.0f);
 
-            // This tests X against mapWidth but assigns halfViewportWidth, so any X below the map
-            // width is replaced by the half-viewport width.
-            if (currentPosition.X < mapWidth)
+            // Keeps the left edge of the view from going below zero.
+            if (currentPosition.X < halfViewportWidth)
             {
                 currentPosition.X = halfViewportWidth;
             }

@@ -27,7 +27,8 @@ namespace XboxGameTemplate
         MenuScreen myMenuScreen;
         GameRoom MyGameRoom;
         SpriteBatch spriteBatch;
-        bool DrawMyLogo = true,menuLoaded;
+        bool DrawMyLogo = true;
+        volatile bool menuLoaded;
         Texture2D myLogo, loadSprite;
         Vector2 LoadPosition = new Vector2(976, 609);
         #endregion
@@ -531,13 +532,14 @@ namespace XboxGameTemplate
             }
         }
         /// <summary>
-        /// Reset does not restore POWERUPTIME or IsActivated, so a used timed power-up stays
-        /// expired after a reset.
+        /// Reset also restores POWERUPTIME and IsActivated, so a used timed power-up runs again.
         /// </summary>
         public void Reset(Vector2 pos)
         {
             IsPickedUp = false;
             IsUsed = false;
+            IsActivated = false;
+            POWERUPTIME = 3000;
             Position = pos;
         }
     }

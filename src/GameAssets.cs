@@ -184,9 +184,9 @@ namespace XboxGameTemplate
         public static void Move(Vector2 heading, Vector2 targetPosition, ref Vector2 Position, float accel)
         {
             // The incoming heading value is overwritten. accel is the distance moved per call, in
-            // pixels.
+            // pixels. At the target the heading is zero and is not normalized, so Position stays.
             heading = targetPosition - Position;
-            heading.Normalize();
+            if (heading != Vector2.Zero) heading.Normalize();
             Position += heading * accel;
         }
         public static float GetFeet(float pixelvalue)

@@ -41,8 +41,7 @@ namespace XboxGameTemplate
 
         public static Vector2 GetBottomCenter(this Rectangle rect)
         {
-            // Despite the name this uses Top, so it yields the centre of the top edge.
-            return new Vector2(rect.X + rect.Width / 2.0f, rect.Top);
+            return new Vector2(rect.X + rect.Width / 2.0f, rect.Bottom);
         }
     }
 }

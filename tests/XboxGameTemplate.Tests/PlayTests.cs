@@ -74,6 +74,9 @@ namespace XboxGameTemplate.Tests
             Assert.Contains(hud, s => s.StartsWith("9:5"));
             Assert.Contains("Sprites/HUD/miniPlayer", hud);
             Assert.Contains("Sprites/HUD/powerupBorder", hud);
+            // Right of the middle of the screen the camera follows the player across the map.
+            PutPlayer(level, 900, 3700, 30);
+            Assert.InRange(OnGame(() => level.gameCamera.currentPosition.X), 880, 920);
             OnGame(() => level.TimeRemaining = 0.05);
             Until(() => Menu.pauseGame);
             Assert.True(Room.TimeIsUp);
@@ -168,6 +171,10 @@ namespace XboxGameTemplate.Tests
             // Invulnerable in the blink after a death, a self-destruct still ends at the checkpoint.
             Kills(p, () => { OnGame(() => p.BlinkingFromDeath = true); Press(Keys.Q); });
             Assert.Equal(new Vector2(checkpoint, 3730), Where(p));
+            // A map without the optional platform and switch layers, as AddTiles leaves it: a death still respawns.
+            OnGame(() => { foreach (string layer in new[] { "StaticPlatformsObjects", "DynamicPlatformsObjects", "Switches" }) SetField(level, layer, null); });
+            Kills(p, () => Press(Keys.Q));
+            Assert.Equal(new Vector2(checkpoint, 3730), Where(p));
             // 3-1 starts on its top floor (row 1): a death lower down respawns there, standing.
             OutsideTrial(() =>
             {
@@ -195,8 +202,9 @@ namespace XboxGameTemplate.Tests
                 Put(p, 1088, -15, 30);
                 Assert.True(Where(p).X < 1088);
                 Platform moving = OnGame(() => level.PlatFormList.Find(q => q is HorizontalPlatform));
-                // Read in every update, as the platform turns back at its ends.
-                OnGame(() => p.Position = new Vector2(moving.Position.X, 370));
+                // Read in every update, as the platform turns back at its ends. The camera and its
+                // view come along at once, as only platforms in the view are solid.
+                OnGame(() => { p.Position = new Vector2(moving.Position.X, 370); level.gameCamera.SetPosition(p.Position, true); level.gameCamera.Update(0); });
                 var ride = EveryUpdate(() => (p.Position.X, moving.Position.X), () => Frames(40));
                 Assert.True(ride.Select(r => r.Item1).Distinct().Count() > 10);
                 Assert.InRange(ride.Last().Item1 - ride.Last().Item2, -4, 4);

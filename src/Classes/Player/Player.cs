@@ -833,6 +833,10 @@ namespace XboxGameTemplate.Classes.Player
                                             IsDying = true;
                                         }
                                     }
+                                    else
+                                    {
+                                        AchBool.ShockWalkTime = 0;
+                                    }
                                 }
 
                                 // Ignore platforms, unless we are on the ground.
