@@ -301,10 +301,13 @@ namespace XboxGameTemplate.Tests
             return Field<System.Collections.Generic.List<Zone>>(typeof(GameRoom), "ZoneList")[zone].LevelList[level];
         }
 
-        /// <summary>Puts the level's player, and the camera with it, at a point; then lets the game run.</summary>
+        /// <summary>
+        /// Puts the level's player, and the camera and its view with it, at a point; then lets the
+        /// game run. The view moves at once, as only platforms in it are solid.
+        /// </summary>
         internal static void PutPlayer(ALevel level, float x, float y, int frameCount = 3)
         {
-            OnGame(() => { level.PlayerList[0].Position = new Vector2(x, y); level.PlayerList[0].Velocity = Vector2.Zero; level.gameCamera.SetPosition(new Vector2(x, y), true); });
+            OnGame(() => { level.PlayerList[0].Position = new Vector2(x, y); level.PlayerList[0].Velocity = Vector2.Zero; level.gameCamera.SetPosition(new Vector2(x, y), true); level.gameCamera.Update(0); });
             Frames(frameCount);
         }
 

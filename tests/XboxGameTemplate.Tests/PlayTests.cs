@@ -202,9 +202,8 @@ namespace XboxGameTemplate.Tests
                 Put(p, 1088, -15, 30);
                 Assert.True(Where(p).X < 1088);
                 Platform moving = OnGame(() => level.PlatFormList.Find(q => q is HorizontalPlatform));
-                // Read in every update, as the platform turns back at its ends. The camera and its
-                // view come along at once, as only platforms in the view are solid.
-                OnGame(() => { p.Position = new Vector2(moving.Position.X, 370); level.gameCamera.SetPosition(p.Position, true); level.gameCamera.Update(0); });
+                // Read in every update, as the platform turns back at its ends.
+                PutPlayer(level, OnGame(() => moving.Position.X), 370, 0);
                 var ride = EveryUpdate(() => (p.Position.X, moving.Position.X), () => Frames(40));
                 Assert.True(ride.Select(r => r.Item1).Distinct().Count() > 10);
                 Assert.InRange(ride.Last().Item1 - ride.Last().Item2, -4, 4);
