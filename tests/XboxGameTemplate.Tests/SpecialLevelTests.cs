@@ -64,8 +64,8 @@ namespace XboxGameTemplate.Tests
                 Assert.True(Field<Vector2>(level.MyHUD, "MinimapPlayerPosition").Y < Field<Vector2>(level.MyHUD, "MinimapPosition").Y + 20);
                 Assert.All(Field<List<FallingBlock>>(level, "fallingBlockList"), b => Assert.True(b.IsBubble));
                 // In open water the player sinks at most 75 px/s (600 on land) and trails bubbles.
-                // Read in every update, so that it is 60 of them.
-                PutPlayer(level, 640, 300, 1);
+                // Read in every update, so that it is 60 of them; above the left gun's line of fire at y 352.
+                PutPlayer(level, 640, 150, 1);
                 var sink = EveryUpdate(() => player.Position.Y, () => Frames(61));
                 Assert.InRange(sink[60] - sink[0], 20, 80);
                 Assert.NotEmpty(OnGame(() => Field<List<Particle>>(player, "ParticleList").ToList()));
