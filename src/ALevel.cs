@@ -321,25 +321,25 @@ namespace XboxGameTemplate
                     i--;
                 }
             }
-            int hp;
+            int tileDistance;
             if (StaticPlatformsObjects != null)
             foreach (var i in StaticPlatformsObjects.Objects.Where(p => p.Name.StartsWith("unsNorm")))
             {
-                hp = 0;
-                // If Type is missing or not a number, TryParse leaves hp at 0.
-                int.TryParse(i.Type, out hp);
+                tileDistance = 0;
+                // If Type is missing or not a number, TryParse leaves tileDistance at 0.
+                int.TryParse(i.Type, out tileDistance);
                 PlatFormList.Add(new UnstablePlatform(GameAssets.GetVectorFromMapObject(i), UnstablePlatformSprite, Platform.TileCollision.Platform,
-                       Platform.FloatType.None, hp));
+                       Platform.FloatType.None, tileDistance));
             }
             if (DynamicPlatformsObjects != null)
             foreach (var i in DynamicPlatformsObjects.Objects)
             {
                 if (i.Name.Contains("unsHor"))
                 {
-                    hp = 0;
-                    int.TryParse(i.Type, out hp);
+                    tileDistance = 0;
+                    int.TryParse(i.Type, out tileDistance);
                     PlatFormList.Add(new UnstablePlatform(GameAssets.GetVectorFromMapObject(i), UnstablePlatformSprite, Platform.TileCollision.Platform,
-                        Platform.FloatType.Horizontal, hp));
+                        Platform.FloatType.Horizontal, tileDistance));
 
                 }
 
@@ -370,7 +370,7 @@ namespace XboxGameTemplate
             PowerUpObjects = LevelMap.GetLayer("PowerUps") as MapObjectLayer;
             Switches = LevelMap.GetLayer("Switches") as MapObjectLayer;
 
-            int hp;
+            int tileDistance;
             if (StaticPlatformsObjects != null)
                 foreach (var i in StaticPlatformsObjects.Objects)
                 {
@@ -390,10 +390,10 @@ namespace XboxGameTemplate
                     }
                     if (i.Name.Contains("unsNorm"))
                     {
-                        hp = 0;
-                        int.TryParse(i.Type, out hp);
+                        tileDistance = 0;
+                        int.TryParse(i.Type, out tileDistance);
                         PlatFormList.Add(new UnstablePlatform(GameAssets.GetVectorFromMapObject(i), UnstablePlatformSprite, Platform.TileCollision.Platform,
-                            Platform.FloatType.None, hp));
+                            Platform.FloatType.None, tileDistance));
                         continue;
                     }
                 }
@@ -409,17 +409,16 @@ namespace XboxGameTemplate
                         PlatFormList.Add(new SwitchPlatform(GameAssets.GetVectorFromMapObject(i), DoorPlatformSprite, i.Name.Last().ToString(), false));
                     }
                 }
-            int speed; bool right;
             if (DynamicPlatformsObjects != null)
                 foreach (var i in DynamicPlatformsObjects.Objects)
                 {
                     if (i.Name.ToLower().StartsWith("hor"))
                     {
-                        speed = 0;
-                        int.TryParse(i.Type, out speed);
+                        tileDistance = 0;
+                        int.TryParse(i.Type, out tileDistance);
 
                         PlatFormList.Add(new HorizontalPlatform(GameAssets.GetVectorFromMapObject(i), NormalPlatformSprite,
-                            Platform.TileCollision.Platform, speed));
+                            Platform.TileCollision.Platform, tileDistance));
                         continue;
                     }
                     // A name starting with "cr" makes a conveyor with direction +1, and "cl" makes
@@ -440,10 +439,10 @@ namespace XboxGameTemplate
                     // prefix tests around it.
                     if (i.Name.Contains("unsHor"))
                     {
-                        hp = 0;
-                        int.TryParse(i.Type, out hp);
+                        tileDistance = 0;
+                        int.TryParse(i.Type, out tileDistance);
                         PlatFormList.Add(new UnstablePlatform(GameAssets.GetVectorFromMapObject(i), UnstablePlatformSprite, Platform.TileCollision.Platform,
-                            Platform.FloatType.Horizontal, hp));
+                            Platform.FloatType.Horizontal, tileDistance));
                         continue;
                     }
                     if (i.Name.ToLower().StartsWith("blow"))
@@ -822,7 +821,7 @@ namespace XboxGameTemplate
           
             for (int i = 0; i < PlatFormList.Count; i++)
             {
-                PlatFormList[i].isOnScreen = gameCamera.IsPointOnscreen(PlatFormList[i].TileBoundingRect);
+                PlatFormList[i].isOnScreen = gameCamera.IsRectangleOnscreen(PlatFormList[i].TileBoundingRect);
 
                 if (PlatFormList[i].isOnScreen)
                 {
@@ -1120,7 +1119,7 @@ namespace XboxGameTemplate
             }
             for (int j = 0; j < CoinList.Count; j++)
             {
-                CoinList[j].IsOnScreen = gameCamera.IsPointOnscreen(CoinList[j].BoundingRect);
+                CoinList[j].IsOnScreen = gameCamera.IsRectangleOnscreen(CoinList[j].BoundingRect);
 
                 if (CoinList[j].IsOnScreen)
                 {
@@ -1162,7 +1161,7 @@ namespace XboxGameTemplate
             }
             foreach (var g in GunList)
             {
-                g.IsOnScreen = gameCamera.IsPointOnscreen(g.boundingRect);
+                g.IsOnScreen = gameCamera.IsRectangleOnscreen(g.boundingRect);
                 if (CanStartGame)
                 {
                     if (g.IsOnScreen)
@@ -1202,7 +1201,7 @@ namespace XboxGameTemplate
             }
             foreach (var b in fallingBlockList)
             {
-                b.isOnScreen = gameCamera.IsPointOnscreen(b.boundingRect);
+                b.isOnScreen = gameCamera.IsRectangleOnscreen(b.boundingRect);
                 if (CanStartGame)
                 {
                     // An activated block keeps updating after it leaves the screen, so it can
@@ -1234,8 +1233,8 @@ namespace XboxGameTemplate
                                     {
                                         if (!PlayerList[0].IsStuckInBubble)
                                         {
-                                            var rect2 = Rectangle.Intersect(b.boundingRect, PlayerList[0].BoundingRectangle);
-                                            if (rect2.Width > 5) //this is to prevent the player from falling beause falling needs a rectangle interesction to trigger
+                                            var overlap = Rectangle.Intersect(b.boundingRect, PlayerList[0].BoundingRectangle);
+                                            if (overlap.Width > 5) //this is to prevent the player from falling beause falling needs a rectangle interesction to trigger
                                             {
                                                 PlayerList[0].IsStuckInBubble = true;
                                                 bubbleSound.Play();

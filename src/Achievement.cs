@@ -43,9 +43,9 @@ namespace XboxGameTemplate
             BadgeSprite = GameAssets.LoadSprite("Achievements/moonwalker");
         }
     }
-    public class AllCoincsChievement : Achievement
+    public class AllCoinsAchievement : Achievement
     {
-        public AllCoincsChievement()
+        public AllCoinsAchievement()
         {
             Name = "Leprechaun";
             Description = "Collect all coins in any level";

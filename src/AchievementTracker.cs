@@ -67,7 +67,7 @@ namespace XboxGameTemplate
             // AllCoinsAchievement
             if (playerList[0].AchBool.HasGotAllCoins == true)
             {
-                Unlock(new AllCoincsChievement());
+                Unlock(new AllCoinsAchievement());
                 playerList[0].AchBool.HasGotAllCoins = false;
             }
             // No powerups Achievement
@@ -83,9 +83,9 @@ namespace XboxGameTemplate
             {
                 // Parity of the jump count: 7 jumps gives 1 and no award, 8 jumps gives 0 and
                 // unlocks. Zero jumps is excluded by the enclosing test.
-                int NumberofJumps = playerList[0].AchBool.NumberofJumps % 2;
+                int jumpParity = playerList[0].AchBool.NumberofJumps % 2;
 
-                if (NumberofJumps == 0)
+                if (jumpParity == 0)
                 {
                     Unlock(new EvenJumpsAchievement());
                     playerList[0].AchBool.NumberofJumps = 0;

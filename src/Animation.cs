@@ -7,7 +7,7 @@ namespace XboxGameTemplate
     {
         Texture2D sprite;
         float timer;
-        float interval;
+        float fps;
         Rectangle srcRect;
         int frameCnt;
         int currFrame;
@@ -16,14 +16,14 @@ namespace XboxGameTemplate
         public bool LastFrame;
 
         /// <summary>
-        /// The sheet is one row of equal-width frames. Despite its name, fps is frames per second:
+        /// The sheet is one row of equal-width frames. fps is frames per second:
         /// at 10 fps a frame advances after more than 100 ms.
         /// </summary>
         public Animation(Texture2D sprite, int numberOfFrames, float fps)
         {
             this.sprite = sprite;
             frameCnt = numberOfFrames;
-            interval = fps;
+            this.fps = fps;
             // Integer division drops leftover pixels; a 250-pixel sheet with 4 frames gives
             // 62-pixel frames.
             frameWidth = sprite.Width / frameCnt;
@@ -34,7 +34,7 @@ namespace XboxGameTemplate
         public void Update(GameTime gameTime)
         {
             timer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-            if (timer > 1000f / interval)
+            if (timer > 1000f / fps)
             {
                 currFrame++;
                 if (currFrame > frameCnt - 1) currFrame = 0;

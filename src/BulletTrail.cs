@@ -26,7 +26,7 @@ namespace XboxGameTemplate
         /// Alpha is held in thousandths: 1000 is opaque, and the trail ends at 300.
         /// </summary>
         float alpha = 1000f;
-        float alpha10;
+        float drawAlpha;
         int activetime = 2000;
 
         public Rectangle boundingRect;
@@ -54,7 +54,7 @@ namespace XboxGameTemplate
         public void Update(GameTime gameTime)
         {
 
-            alpha10 = alpha / 1000f;
+            drawAlpha = alpha / 1000f;
 
 
             if (IsActive)
@@ -83,7 +83,7 @@ namespace XboxGameTemplate
         /// <param name="spriteBatch">The game's spritebatch object</param>
         public void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(sprite, Position, myAnimation.GetSourceRectangle(), Color.White* alpha10);
+            spriteBatch.Draw(sprite, Position, myAnimation.GetSourceRectangle(), Color.White* drawAlpha);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace XboxGameTemplate
             mapWidth = Game1.MapSize.X;
             mapHeight = Game1.MapSize.Y;
         }
-        #region psRegion
+        #region Properties
         public float Zoom
         {
             get { return zoom; }
@@ -122,7 +122,7 @@ namespace XboxGameTemplate
 
             return transform;
         }
-        public bool IsPointOnscreen(Rectangle rect)
+        public bool IsRectangleOnscreen(Rectangle rect)
         {
             if (CameraRect.Intersects(rect)) return true;
             else

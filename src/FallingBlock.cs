@@ -97,7 +97,7 @@ namespace XboxGameTemplate
             {
                 ParticleList.Add(new Particle(new Vector2(boundingRect.Center.X, boundingRect.Center.Y),
                     GameAssets.LoadSprite("Particles/bubble"), 3f));
-                ParticleList[i].dispenseSpeed = 0.02f;
+                ParticleList[i].disperseSpeed = 0.02f;
             }
             IsDynamic = isDynamic;
 
@@ -172,7 +172,7 @@ namespace XboxGameTemplate
                 {
                     foreach(Particle p in ParticleList)
                     {
-                        p.StartPosition = new Vector2(boundingRect.Center.X, boundingRect.Center.Y); ;
+                        p.Position = new Vector2(boundingRect.Center.X, boundingRect.Center.Y); ;
                     }
                     FloatingHorizontal(gameTime);
                 }

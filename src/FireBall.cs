@@ -44,7 +44,7 @@ namespace XboxGameTemplate
             // Shrinking 4 pixels on each side gives a hitbox 8 pixels smaller than the frame.
             boundingRect.Inflate(-4, -4);
 
-            Vector2 reversVec = new Vector2(boundingRect.Center.X, boundingRect.Top);
+            Vector2 particleOrigin = new Vector2(boundingRect.Center.X, boundingRect.Top);
 
             for (int i = 0; i < particleList.Count; i++)
             {
@@ -53,13 +53,13 @@ namespace XboxGameTemplate
                 particleList[i].Update(gameTime);
                 if (particleList[i].isDispersed)
                 {
-                    particleList[i].Reset(reversVec);
+                    particleList[i].Reset(particleOrigin);
                 }
             }
 
             if (particleList.Count < 10)
             {
-                particleList.Add(new Particle(new Vector2(reversVec.X, reversVec.Y), particleSprite, 0.5f));
+                particleList.Add(new Particle(new Vector2(particleOrigin.X, particleOrigin.Y), particleSprite, 0.5f));
             }
 
            // Accelerates by 0.05 per frame from an initial speed of 2.

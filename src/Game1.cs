@@ -254,7 +254,7 @@ namespace XboxGameTemplate
             // Reordering it or inserting into the middle would shift saved unlocks onto the wrong
             // achievements.
             AchievementList.Add(new XTimeAchievement());
-            AchievementList.Add(new AllCoincsChievement());
+            AchievementList.Add(new AllCoinsAchievement());
             AchievementList.Add(new NoPowerupsAchievement());
             AchievementList.Add(new EvenJumpsAchievement());
             AchievementList.Add(new NoDeathAchievement());
@@ -332,9 +332,9 @@ namespace XboxGameTemplate
                             {
                                 using (StreamWriter writer = new StreamWriter(stream))
                                 {
-                                    foreach (Achievement aa in AchievementList)
+                                    foreach (Achievement achievement in AchievementList)
                                     {
-                                        if (aa.UnLocked)
+                                        if (achievement.UnLocked)
                                         {
                                             writer.WriteLine("u");
                                         }

@@ -194,9 +194,9 @@ namespace XboxGameTemplate
 
             /* Formula for converting pixels to feet. PixelValue * 0.13 = Feet
              * */
-            float temp = 0.13043478f; //precalculation
+            float feetPerPixel = 0.13043478f; //precalculation
             // 0.13043478 is 3/23, so 230 pixels gives about 30 feet.
-            float theValue = pixelvalue * temp;
+            float theValue = pixelvalue * feetPerPixel;
             return theValue;
         }
     }

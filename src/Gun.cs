@@ -12,8 +12,8 @@ namespace XboxGameTemplate
     {
 
         public bool IsOnScreen;
-        private int bulletAddTime;
         private int bulletAddInterval;
+        private int bulletAddTimer;
         private int facing;
         public bool IsRotated;
 
@@ -71,7 +71,7 @@ namespace XboxGameTemplate
 
 
             // The spawn interval is picked once per gun, so each gun keeps its own steady rhythm.
-            bulletAddTime = Game1.MyRand.Next(3000, 4000);
+            bulletAddInterval = Game1.MyRand.Next(3000, 4000);
           
 
             // Bullets spawn 12 pixels below the gun's top.
@@ -86,15 +86,15 @@ namespace XboxGameTemplate
         /// <param name="camera">The game's 2Dcamera object</param>
         public void Update(GameTime gameTime, Camera2D camera)
         {
-            bulletAddInterval += gameTime.ElapsedGameTime.Milliseconds;
+            bulletAddTimer += gameTime.ElapsedGameTime.Milliseconds;
 
             // Resetting to zero rather than subtracting drops the overshoot, so the real interval
-            // runs slightly past bulletAddTime.
-            if(bulletAddInterval>bulletAddTime)
+            // runs slightly past bulletAddInterval.
+            if(bulletAddTimer>bulletAddInterval)
             {
                 BulletList.Add(new Bullet(facing, new Vector2(Position.X, Position.Y + 12),
                 bulletSprite, IsRotated));
-                bulletAddInterval = 0;
+                bulletAddTimer = 0;
             }
 
             // Stepping i back after RemoveAt keeps the next bullet from being skipped; a bullet is
@@ -102,7 +102,7 @@ namespace XboxGameTemplate
             for(int i = 0; i<BulletList.Count; i++)
             {
                 BulletList[i].Update(gameTime);
-               BulletList[i].IsOnScreen = camera.IsPointOnscreen(BulletList[i].boundingRect);
+               BulletList[i].IsOnScreen = camera.IsRectangleOnscreen(BulletList[i].boundingRect);
                 if(!BulletList[i].IsOnScreen)
                 {
                     BulletList.RemoveAt(i);

@@ -205,9 +205,9 @@ namespace XboxGameTemplate
         void DeterminePowerUpSprite(Player ply)
         {
             // Only the first held power-up picks the icon; the sprite name is the type's name.
-            PowerUp.PowerUpType? p = ply.PowerupList[0].POWERUP_TYPE;
+            PowerUp.PowerUpType? powerUpType = ply.PowerupList[0].POWERUP_TYPE;
 
-            PowerupSprite = GameAssets.LoadSprite("PowerUps/" + p.ToString());
+            PowerupSprite = GameAssets.LoadSprite("PowerUps/" + powerUpType.ToString());
 
         }
 

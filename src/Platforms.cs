@@ -264,7 +264,7 @@ namespace XboxGameTemplate
             {
                 ParticleList.Add(new Particle(new Vector2(TileBoundingRect.Center.X, TileBoundingRect.Center.Y),
                         GameAssets.LoadSprite("Particles/break1"), 3));
-                ParticleList[i].dispenseSpeed = 0.02f;
+                ParticleList[i].disperseSpeed = 0.02f;
                 // Targets lie 1000 to 2000 px below the tile, so the pieces fall downward when it
                 // breaks.
                 ParticleList[i].targetPosition = new Vector2(Game1.MyRand.Next(-1000, 2000),
@@ -281,7 +281,7 @@ namespace XboxGameTemplate
                 {
                     // While intact, the burst origin follows the moving tile so the pieces start
                     // from where it is when it breaks.
-                    ParticleList.ForEach(p => p.StartPosition = new Vector2(TileBoundingRect.Center.X, TileBoundingRect.Center.Y));
+                    ParticleList.ForEach(p => p.Position = new Vector2(TileBoundingRect.Center.X, TileBoundingRect.Center.Y));
                 }
                 FloatingHorizontal(gameTime);
             }
@@ -536,7 +536,7 @@ namespace XboxGameTemplate
             {
                 ParticleList.Add(new Particle(pos,
                         GameAssets.LoadSprite("Items/coinParticle"), 3));
-                ParticleList[i].dispenseSpeed = 0.02f;
+                ParticleList[i].disperseSpeed = 0.02f;
             }
         }
         public void Update(GameTime gameTime)

@@ -275,10 +275,10 @@ namespace XboxGameTemplate
         /// Called by EasyStorage once a device is chosen. Options are loaded here because the
         /// device is known to be ready at this point, and only then is the home menu unlocked.
         /// </summary>
-        void saveDevice_DeviceSelected(object s, EventArgs e)
+        void saveDevice_DeviceSelected(object sender, EventArgs e)
         {
             //I am assigning this in the game itself so that other code can access it.
-            EasyStorage.SaveDevice device = (EasyStorage.SaveDevice)s;
+            EasyStorage.SaveDevice device = (EasyStorage.SaveDevice)sender;
             Global.SaveDevice = device;
             LoadOptions();
 

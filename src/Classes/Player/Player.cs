@@ -124,12 +124,12 @@ namespace XboxGameTemplate.Classes.Player
             }
         }
 
-        public Player(ALevel level, Vector2 startPos, bool unwater)
+        public Player(ALevel level, Vector2 startPos, bool underwater)
         {
             //Makes an object of the level the player is playing
             this.level = level;
 
-            IsUnderwater = unwater;
+            IsUnderwater = underwater;
 
             if (IsUnderwater)
             {
@@ -698,7 +698,7 @@ namespace XboxGameTemplate.Classes.Player
         {
             int leftTile;
             int rightTile;
-            int _topTile;
+            int topTile;
             int bottomTile;
 
             Rectangle bounds = BoundingRectangle;
@@ -706,7 +706,7 @@ namespace XboxGameTemplate.Classes.Player
             // exactly on a tile line from reaching into the next tile.
             leftTile = (int)Math.Floor((float)bounds.Left / 32);
             rightTile = (int)Math.Ceiling(((float)bounds.Right / 32)) - 1;
-            _topTile = (int)Math.Floor((float)bounds.Top / 32);
+            topTile = (int)Math.Floor((float)bounds.Top / 32);
             bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / 32)) - 1;
 
             isOnGround = false;
@@ -725,7 +725,7 @@ namespace XboxGameTemplate.Classes.Player
             }
 
             // For each potentially colliding tile,
-            for (int y = _topTile; y <= bottomTile; ++y)
+            for (int y = topTile; y <= bottomTile; ++y)
             {
                 for (int x = leftTile; x <= rightTile; ++x)
                 {

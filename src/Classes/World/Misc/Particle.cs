@@ -10,7 +10,7 @@ namespace XboxGameTemplate.Classes.World.Misc
     /// </summary>
     class Particle
     {
-        public Vector2 StartPosition;
+        public Vector2 Position;
         public Vector2 targetPosition;
         public Vector2 heading;
         Color PartColor;
@@ -19,12 +19,12 @@ namespace XboxGameTemplate.Classes.World.Misc
         float scale;
         int Type;
         float alpha = 1f;
-        public float dispenseSpeed = 0.02f;
+        public float disperseSpeed = 0.02f;
         float accel = 0.8f;
 
         public Particle(Vector2 sp, Texture2D sprite)
         {
-            StartPosition = sp;
+            Position = sp;
             // The target is random in [-1000, 2000) on each axis, so the heading is random and
             // biased toward positive coordinates.
             targetPosition = new Vector2(Game1.MyRand.Next(-1000, 2000), Game1.MyRand.Next(-1000, 2000));
@@ -35,7 +35,7 @@ namespace XboxGameTemplate.Classes.World.Misc
 
         public Particle(Vector2 sp, Texture2D sprite, float accel)
         {
-            StartPosition = sp;
+            Position = sp;
             targetPosition = new Vector2(Game1.MyRand.Next(-1000, 2000), Game1.MyRand.Next(-1000, 2000));
             scale = Game1.MyRand.Next(10, 21) / 20f;
             Sprite = sprite;
@@ -51,18 +51,18 @@ namespace XboxGameTemplate.Classes.World.Misc
         void Disperse(GameTime gameTime)
         {
             // At the default 0.02 per frame, a particle fades out in 50 updates.
-            if (alpha > 0f) alpha -= dispenseSpeed;
+            if (alpha > 0f) alpha -= disperseSpeed;
             // A particle within 2 pixels of its target is removed right away. This also matters
             // because normalizing a zero heading would produce NaN.
-            if (Vector2.Distance(targetPosition, StartPosition) <= 2f) alpha = 0f;
+            if (Vector2.Distance(targetPosition, Position) <= 2f) alpha = 0f;
             if (alpha <= 0f) isDispersed = true;
         }
 
         void Movement()
         {
-            heading = targetPosition - StartPosition;
+            heading = targetPosition - Position;
             heading.Normalize();
-            StartPosition += heading * accel;
+            Position += heading * accel;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace XboxGameTemplate.Classes.World.Misc
         /// </summary>
         public void Reset(Vector2 Pos)
         {
-            StartPosition = Pos;
+            Position = Pos;
             targetPosition = new Vector2(Game1.MyRand.Next(-1000, 2000), Game1.MyRand.Next(-1000, 2000));
             scale = Game1.MyRand.Next(10, 21) / 20f;
             alpha = 1f;
@@ -80,7 +80,7 @@ namespace XboxGameTemplate.Classes.World.Misc
 
         public void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(Sprite, StartPosition, null, Color.White * alpha, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
+            spriteBatch.Draw(Sprite, Position, null, Color.White * alpha, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
         }
     }
 }
