@@ -520,9 +520,7 @@ namespace XboxGameTemplate
             Rectangle r;
             foreach (var plat in PlatFormList)
             {
-                var screenRect = gameCamera.CameraRect;
-              
-                if (screenRect.Intersects(plat.TileBoundingRect))
+                if (gameCamera.CameraRect.Intersects(plat.TileBoundingRect))
                 {
                     if (plat.TileFloatType == Platform.FloatType.None)
                     {
@@ -587,10 +585,9 @@ namespace XboxGameTemplate
             foreach (var p in PlayerList)
             {
                 p.Update(gameTime);
-                var playerRect = p.BoundingRectangle;
                 // Touching the gem starts the completion sequence. The IsComplete guard keeps it
                 // from restarting after the level has been confirmed.
-                if (playerRect.Intersects(FinalGem.Rect) && !IsComplete)
+                if (p.BoundingRectangle.Intersects(FinalGem.Rect) && !IsComplete)
                 {
                     IsCompleting = true;
                     FinalGem.IsPickedUp = true;
@@ -1344,7 +1341,7 @@ namespace XboxGameTemplate
                 }
                 else
                 {
-                    spriteBatch.DrawString(GameAssets.LoadFont("Menu/font1"), "GO!".ToString(),
+                    spriteBatch.DrawString(GameAssets.LoadFont("Menu/font1"), "GO!",
                         GameAssets.GetMiddleOfScreen(-18, -4), Color.LimeGreen);
                 }
             }

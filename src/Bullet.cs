@@ -268,7 +268,7 @@ namespace XboxGameTemplate
                 Position.Y -= 4f;
                 if (facing > 0)
                 {
-                    Position.X += 5f; ;
+                    Position.X += 5f;
                 }
                 else
                 {

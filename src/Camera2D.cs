@@ -78,8 +78,8 @@ namespace XboxGameTemplate
             // delta * 9 is the SmoothStep amount; at 60 fps delta is about 0.0167, giving roughly
             // 0.15 of the way per frame. A delta above about 0.11 pushes the amount past 1, and
             // SmoothStep clamps it, so the camera snaps.
-            currentPosition.X = (int)MathHelper.SmoothStep(currentPosition.X, (float)(int)(targetPosition.X), delta * 9.0f);
-            currentPosition.Y = (int)MathHelper.SmoothStep(currentPosition.Y, (float)(int)(targetPosition.Y), delta * 9.0f);
+            currentPosition.X = (int)MathHelper.SmoothStep(currentPosition.X, (int)targetPosition.X, delta * 9.0f);
+            currentPosition.Y = (int)MathHelper.SmoothStep(currentPosition.Y, (int)targetPosition.Y, delta * 9.0f);
 
             // Keeps the left edge of the view from going below zero.
             if (currentPosition.X < halfViewportWidth)

@@ -172,7 +172,7 @@ namespace XboxGameTemplate
                 {
                     foreach(Particle p in ParticleList)
                     {
-                        p.Position = new Vector2(boundingRect.Center.X, boundingRect.Center.Y); ;
+                        p.Position = new Vector2(boundingRect.Center.X, boundingRect.Center.Y);
                     }
                     FloatingHorizontal(gameTime);
                 }

@@ -59,7 +59,7 @@ namespace XboxGameTemplate
 
             if (particleList.Count < 10)
             {
-                particleList.Add(new Particle(new Vector2(particleOrigin.X, particleOrigin.Y), particleSprite, 0.5f));
+                particleList.Add(new Particle(particleOrigin, particleSprite, 0.5f));
             }
 
            // Accelerates by 0.05 per frame from an initial speed of 2.

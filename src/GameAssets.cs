@@ -53,16 +53,14 @@ namespace XboxGameTemplate
         {
             // Random.Next excludes its upper bound, so xmax and ymax are never produced. A min
             // greater than its max throws.
-            Vector2 myRandVector = new Vector2(Game1.MyRand.Next(xmin, xmax), Game1.MyRand.Next(ymin, ymax));
-            return myRandVector;
+            return new Vector2(Game1.MyRand.Next(xmin, xmax), Game1.MyRand.Next(ymin, ymax));
         }
         // This function converts a sprite into a rectangle (with a position as well)
         public static Rectangle GetRectangleFromSprite(Texture2D sprite, Vector2 Position)
         {
             // Uses the whole texture size, so for sprite sheets GetRectangleFromAnimation gives
             // the frame-sized box instead.
-            Rectangle convRect = new Rectangle((int)Position.X, (int)Position.Y, sprite.Width, sprite.Height);
-            return convRect;
+            return new Rectangle((int)Position.X, (int)Position.Y, sprite.Width, sprite.Height);
         }
 
         public static SpriteFont LoadFont(string dir)
@@ -72,29 +70,24 @@ namespace XboxGameTemplate
 
         internal static Vector2 GetTopRight(int offset)
         {
-            Vector2 theVector;
             Viewport viewport = Game1.game.GraphicsDevice.Viewport;
             Microsoft.Xna.Framework.Rectangle titleSafeArea = viewport.TitleSafeArea;
             // The offset moves the point inward from the title-safe top-right corner, left by
             // offset and down by offset.
-            theVector = new Vector2((titleSafeArea.Right - offset),
+            return new Vector2((titleSafeArea.Right - offset),
                                         (Game1.game.GraphicsDevice.Viewport.TitleSafeArea.Top + offset));
-            return theVector;
         }
 
         internal static Vector2 GetMiddleOfScreen(int xoffset, int yoffset)
         {
-            Vector2 theVector;
             Viewport viewport = Game1.game.GraphicsDevice.Viewport;
             Microsoft.Xna.Framework.Rectangle titleSafeArea = viewport.TitleSafeArea;
-            theVector = new Vector2(titleSafeArea.Center.X + xoffset, (Game1.game.GraphicsDevice.Viewport.TitleSafeArea.Center.Y + yoffset));
-            return theVector;
+            return new Vector2(titleSafeArea.Center.X + xoffset, (Game1.game.GraphicsDevice.Viewport.TitleSafeArea.Center.Y + yoffset));
         }
 
         internal static Rectangle GetRectangleFromAnimation(Animation myAnimation, Vector2 position)
         {
-            Rectangle convRect = new Rectangle((int)position.X, (int)position.Y, myAnimation.GetFrameWidth(), myAnimation.GetFrameHeight());
-            return convRect;
+            return new Rectangle((int)position.X, (int)position.Y, myAnimation.GetFrameWidth(), myAnimation.GetFrameHeight());
         }
 
         /// <summary>
@@ -196,8 +189,7 @@ namespace XboxGameTemplate
              * */
             float feetPerPixel = 0.13043478f; //precalculation
             // 0.13043478 is 3/23, so 230 pixels gives about 30 feet.
-            float theValue = pixelvalue * feetPerPixel;
-            return theValue;
+            return pixelvalue * feetPerPixel;
         }
     }
 }

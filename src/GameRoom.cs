@@ -316,8 +316,8 @@ namespace XboxGameTemplate
                 if (pauseWooshTime > 0)
                 {
                     // By now wooshSpeed is negative, so half 1 moves left and half 2 moves right.
-                    BlackTexturePos1.X += wooshSpeed * 1f;
-                    BlackTexturePos2.X -= wooshSpeed * 1f;
+                    BlackTexturePos1.X += wooshSpeed;
+                    BlackTexturePos2.X -= wooshSpeed;
 
                     // The halves have fully left the screen, so every splash value is restored for
                     // the next level start.

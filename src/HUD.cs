@@ -177,7 +177,7 @@ namespace XboxGameTemplate
                 {
                     // The width scales with PowerupTimer over 3000, so with a 200-pixel bar and a
                     // timer of 1500 the width is 100.
-                    float val = (float)powerupBarOuter.Width - (1f - (float)p.PowerupTimer / 3000f) * (float)powerupBarOuter.Width;
+                    float val = powerupBarOuter.Width - (1f - p.PowerupTimer / 3000f) * powerupBarOuter.Width;
 
                     powerupBarInner.Width = (int)val;
                 }

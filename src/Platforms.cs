@@ -212,8 +212,7 @@ namespace XboxGameTemplate
             if (ParticleList.Count < 5)
             {
                 // Next(100, 200) / 200f gives 0.5 up to just under 1.0.
-                Particle temp = new Particle(new Vector2(TileBoundingRect.Center.X, TileBoundingRect.Center.Y), particleSprite, (Game1.MyRand.Next(100, 200) / 200f));
-                ParticleList.Add(temp);
+                ParticleList.Add(new Particle(new Vector2(TileBoundingRect.Center.X, TileBoundingRect.Center.Y), particleSprite, (Game1.MyRand.Next(100, 200) / 200f)));
             }
             for (int i = 0; i < ParticleList.Count; i++)
             {

@@ -278,8 +278,7 @@ namespace XboxGameTemplate
         void saveDevice_DeviceSelected(object sender, EventArgs e)
         {
             //I am assigning this in the game itself so that other code can access it.
-            EasyStorage.SaveDevice device = (EasyStorage.SaveDevice)sender;
-            Global.SaveDevice = device;
+            Global.SaveDevice = (EasyStorage.SaveDevice)sender;
             LoadOptions();
 
             homeMenu = true;
